@@ -4,64 +4,7 @@ using UnityEngine.Purchasing;
 using ChartboostSDK;
 
 public partial class DragRaceGame : MonoBehaviour, IStoreListener {
-  private Light DirectionalLight, PlayerLight;
-  public GameObject graph_go;
-  public GameObject[] graph_bar_go, last_graph_bar_go;
-  public GameObject graph_vert_go, graph_hor_go;
-  public GameObject[] graph_grid_go, graph_text_go;
-  public GameObject graph_hp_go, graph_rpm_go;
-  public RawImage damage_bg, damage_type;
-  public Text damage_text, damage_cost;
-  public RawImage shop_larrow, shop_rarrow;
-  public Text auto_practice_text, auto_practice_text_bg;
-  private RectTransform auto_practice_bg_rt;
-  public Text settings_steer, settings_shift;
-  public RawImage showroom_no_ads;
-  public Text showroom_no_ads_text;
-  Canvas bg_ui, play_ui, season_ui, seasonend_ui, menubutton_ui,
-         payout_ui, standings_ui, bracket_canvas, shop_ui, pit_ui,
-         settings_ui, main_ui, net_ui;
-  bool ads_stopped, created_showroom_dragsters,
-       run_dyno, venue_loaded, dyno_ran, start_dyno,
-       load_first_bracket, done, checking_standings, auto_practice_opened, showing_dyno;
-  int showroom_dC;
-  int go_show_int_ad, next_race, myD_to_set_in_goToRace, last_state,
-      last_other, shop_view, playerIndex, money;
-  Net net;
-  GameObject shop, shop_floor, camera;
-  Camera cam;
-  DragsterController[] racers; DragsterController menudrs;
-  int[] trophy;
-  public Text[] menubutton_text, menubutton_top_left;
-  public RawImage[] p_bg, p_type, p_img, part_selected_bg;
-  public Text[] p_name, p_cost,
-                part_selected_name, part_selected_cost;
-  public RawImage[][] PartButtons;
-  public RawImage[] pit_bg, pit_type,
-                    pit_condition_gauge, pit_condition_gauge_needle,
-                    pit_tire_img_alt;
-  public Text[] pit_name, pit_cost, pit_tire_amt_alt;
-  public GameObject[] net_game_panel_go;
-  public RawImage[] net_game_img;
-  public Text[] net_game_name, net_game_name_bg, net_game_et, net_game_et_bg,
-                net_game_wager, net_game_wager_bg, net_game_no_bg, net_game_no;
   Light mainLight;
-  private Vector3[] tod_rotation;
-  int state;
-  float main_left_x, main_right_x;
-  bool turn_on_shop_lights;
-  int net_game_custom_wager;
-  bool[] net_game_rx;
-  int[] net_game_rx_net_id;
-  float[] shop_light_flicker_times, shop_light_flicker_wait;
-  Light[] shop_light;
-
-  float[] last_dyno_rotation_z, last_dyno_rotation_w, last_dyno_pct;
-  int[][] race_points;
-  int[] tire_amount;
-  string[] other_type;
-  float[] pit_condition_amt;
-  int[] pit_tire_alt_amt;
   /// <summary>
   /// Leaves screen c, then enters screen t, then records t as state. Codes: 0 play, 1 bracket/menu,
   /// 2 season, 3 shop, 4 net, 5 showroom, 6 pit, 7 settings, 8 main. c and t may be the same code,

@@ -45,8 +45,8 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 			} else {
 				opponentIndex2 = 0;
 			}
-			racers[playerIndex].dC = MyClass;
-			racers[playerIndex].dI = MyDragsterIndex;
+			racers[playerIndex].DragsterClass = MyClass;
+			racers[playerIndex].DragsterIndex = MyDragsterIndex;
 			racers[playerIndex].practice = true;
 			rt_set[0] = false;
 			rt_set[1] = false;
@@ -64,8 +64,8 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 			touch_for_pit_cancelled = true;
 			playerIndex = myD_to_set_in_goToRace;
 			opponentIndex2 = opD_to_set_in_goToRace;
-			racers[playerIndex].dC = MyClass;
-			racers[playerIndex].dI = MyDragsterIndex;
+			racers[playerIndex].DragsterClass = MyClass;
+			racers[playerIndex].DragsterIndex = MyDragsterIndex;
 			racers[playerIndex].practice = false;
 			racers[opponentIndex2].practice = false;
 			rt_set[0] = false;
@@ -75,8 +75,8 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 				racers[playerIndex].net_drs = false;
 				racers[opponentIndex2].lane = opD_to_set_in_goToRace;
 				racers[opponentIndex2].net_drs = true;
-				racers[opponentIndex2].dC = net_game_op_dC;
-				racers[opponentIndex2].dI = net_game_op_dI;
+				racers[opponentIndex2].DragsterClass = net_game_op_dC;
+				racers[opponentIndex2].DragsterIndex = net_game_op_dI;
 				racers[playerIndex].SetDragster(0);
 				racers[opponentIndex2].SetDragster(1);
 				racers[playerIndex].running = true;
@@ -90,8 +90,8 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 			else {
 				racers[playerIndex].net_drs = false;
 				racers[opponentIndex2].net_drs = false;
-				racers[opponentIndex2].dC = plr_ride_class[my_opponent];
-				racers[opponentIndex2].dI = plr_ride_index[my_opponent];
+				racers[opponentIndex2].DragsterClass = plr_ride_class[my_opponent];
+				racers[opponentIndex2].DragsterIndex = plr_ride_index[my_opponent];
 				racers[playerIndex].manual_m_type = false;
 				racers[playerIndex].SetDragster(0);
 				

@@ -564,7 +564,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 		LoadTexture();
 
         LoadDragster(MyClass, MyDragsterIndex, playerIndex, true);
-        LoadDragster(opponentDragsterClass, opponentDragsterIndex, opponentIndex2, false);
+        LoadDragster(op_dC, op_dI, opponentIndex2, false);
 
         for(int i=0; i<9; i++)
         {

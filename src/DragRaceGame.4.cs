@@ -351,8 +351,8 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
             myD_to_set_in_goToRace = 0;
             opD_to_set_in_goToRace = 1;
         }
-        opponentDragsterClass = net_game_op_dC;
-        opponentDragsterIndex = net_game_op_dI;
+        op_dC = net_game_op_dC;
+        op_dI = net_game_op_dI;
         StartRace();
 
 
@@ -414,8 +414,8 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
         print("gotoheat");
         practice = false;
         net_race = false;
-        opponentDragsterClass = plr_ride_class[my_opponent];
-        opponentDragsterIndex = plr_ride_index[my_opponent];
+        op_dC = plr_ride_class[my_opponent];
+        op_dI = plr_ride_index[my_opponent];
         StartRace();
         // This uses the lanes chosen when the bracket was seeded, car 0 in lane 1.
         if (myD_to_set_in_goToRace == 0)

@@ -31,7 +31,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 						}
 					}
 					camera.transform.position = new Vector3(cam_pos.x + cam_start.x, cam_pos.y + cam_start.y, START_LINE + cam_start.z);
-					camera.transform.LookAt(new Vector3(racers[playerIndex].d.transform.position.x, racers[playerIndex].transform.position.y, racers[playerIndex].d.transform.position.z + racers[playerIndex].lookAtZ));
+					camera.transform.LookAt(new Vector3(racers[playerIndex].DragsterObject.transform.position.x, racers[playerIndex].transform.position.y, racers[playerIndex].DragsterObject.transform.position.z + racers[playerIndex].lookAtZ));
 					moving_to_cam_pos_offset = START_LINE;
 				}else if(racers[playerIndex].crashed){
 					// Only when the player is not racer 0 does a crash force the chase camera
@@ -51,19 +51,19 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 					// Outside practice the camera tracks racer 0's z, so both lanes stay framed.
 					// In practice it follows the player's own car.
 					if(!practice){
-						camera.transform.position = new Vector3(cam_pos.x + cam_eye.x, cam_pos.y + cam_eye.y, racers[0].d.transform.position.z + cam_pos_offset + cam_eye.z);
-						camera.transform.LookAt(new Vector3(racers[playerIndex].d.transform.position.x, racers[playerIndex].d.transform.position.y, racers[playerIndex].d.transform.position.z + racers[playerIndex].lookAtZ));
+						camera.transform.position = new Vector3(cam_pos.x + cam_eye.x, cam_pos.y + cam_eye.y, racers[0].DragsterObject.transform.position.z + cam_pos_offset + cam_eye.z);
+						camera.transform.LookAt(new Vector3(racers[playerIndex].DragsterObject.transform.position.x, racers[playerIndex].DragsterObject.transform.position.y, racers[playerIndex].DragsterObject.transform.position.z + racers[playerIndex].lookAtZ));
 					}else{
-						camera.transform.position = new Vector3(cam_pos.x + cam_eye.x, cam_pos.y + cam_eye.y, racers[playerIndex].d.transform.position.z + cam_pos_offset + cam_eye.z);
-						camera.transform.LookAt(new Vector3(racers[playerIndex].d.transform.position.x, racers[playerIndex].d.transform.position.y, racers[playerIndex].d.transform.position.z + racers[playerIndex].lookAtZ));
+						camera.transform.position = new Vector3(cam_pos.x + cam_eye.x, cam_pos.y + cam_eye.y, racers[playerIndex].DragsterObject.transform.position.z + cam_pos_offset + cam_eye.z);
+						camera.transform.LookAt(new Vector3(racers[playerIndex].DragsterObject.transform.position.x, racers[playerIndex].DragsterObject.transform.position.y, racers[playerIndex].DragsterObject.transform.position.z + racers[playerIndex].lookAtZ));
 					}
 				}else{
 					if(!practice){
-						camera.transform.position = new Vector3(cam_pos.x + cam_eye.x, cam_pos.y + cam_eye.y, racers[0].d.transform.position.z + cam_pos_offset + cam_eye.z);
-						camera.transform.LookAt(new Vector3(racers[playerIndex].d.transform.position.x, racers[playerIndex].d.transform.position.y, racers[playerIndex].d.transform.position.z + racers[playerIndex].lookAtZ));
+						camera.transform.position = new Vector3(cam_pos.x + cam_eye.x, cam_pos.y + cam_eye.y, racers[0].DragsterObject.transform.position.z + cam_pos_offset + cam_eye.z);
+						camera.transform.LookAt(new Vector3(racers[playerIndex].DragsterObject.transform.position.x, racers[playerIndex].DragsterObject.transform.position.y, racers[playerIndex].DragsterObject.transform.position.z + racers[playerIndex].lookAtZ));
 					}else{
-						camera.transform.position = new Vector3(cam_pos.x + cam_eye.x, cam_pos.y + cam_eye.y, racers[playerIndex].d.transform.position.z + cam_pos_offset + cam_eye.z);
-						camera.transform.LookAt(new Vector3(racers[playerIndex].d.transform.position.x, racers[playerIndex].d.transform.position.y, racers[playerIndex].d.transform.position.z + racers[playerIndex].lookAtZ));
+						camera.transform.position = new Vector3(cam_pos.x + cam_eye.x, cam_pos.y + cam_eye.y, racers[playerIndex].DragsterObject.transform.position.z + cam_pos_offset + cam_eye.z);
+						camera.transform.LookAt(new Vector3(racers[playerIndex].DragsterObject.transform.position.x, racers[playerIndex].DragsterObject.transform.position.y, racers[playerIndex].DragsterObject.transform.position.z + racers[playerIndex].lookAtZ));
 					}
 				}
 				
@@ -81,34 +81,34 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 
 			}else if(cam_type == 1){
 				if(!racers[playerIndex].crashed){
-					camera.transform.position = new Vector3(0, 2.03f, racers[playerIndex].d.transform.position.z - 5);
-					camera.transform.LookAt(new Vector3(0, 0, racers[playerIndex].d.transform.position.z + 3));
+					camera.transform.position = new Vector3(0, 2.03f, racers[playerIndex].DragsterObject.transform.position.z - 5);
+					camera.transform.LookAt(new Vector3(0, 0, racers[playerIndex].DragsterObject.transform.position.z + 3));
 				}else{
-					camera.transform.position = new Vector3(0, 2.03f, racers[playerIndex].d.transform.position.z - 5);
-					camera.transform.LookAt(new Vector3(racers[playerIndex].d.transform.position.x, racers[playerIndex].d.transform.position.y, racers[playerIndex].d.transform.position.z + 2));
+					camera.transform.position = new Vector3(0, 2.03f, racers[playerIndex].DragsterObject.transform.position.z - 5);
+					camera.transform.LookAt(new Vector3(racers[playerIndex].DragsterObject.transform.position.x, racers[playerIndex].DragsterObject.transform.position.y, racers[playerIndex].DragsterObject.transform.position.z + 2));
 				}
 			}else if(cam_type == 2){
 				// Cockpit view uses a per-car seat offset from DLib indexed by d_type. Pitch
 				// (ang_pos.x / 30) lowers the eye as the nose lifts, and the camera looks 2 units
 				// straight ahead.
-				camera.transform.position = new Vector3(racers[playerIndex].d.transform.position.x + DLib.cockpit_view_position[racers[playerIndex].d_type].x, racers[playerIndex].d.transform.position.y + DLib.cockpit_view_position[racers[playerIndex].d_type].y - (racers[playerIndex].ang_pos.x / 30), racers[playerIndex].d.transform.position.z + DLib.cockpit_view_position[racers[playerIndex].d_type].z);
-				camera.transform.LookAt(new Vector3(racers[playerIndex].d.transform.position.x + DLib.cockpit_view_position[racers[playerIndex].d_type].x, racers[playerIndex].d.transform.position.y + DLib.cockpit_view_position[racers[playerIndex].d_type].y - (racers[playerIndex].ang_pos.x / 30), racers[playerIndex].d.transform.position.z + DLib.cockpit_view_position[racers[playerIndex].d_type].z + 2));
+				camera.transform.position = new Vector3(racers[playerIndex].DragsterObject.transform.position.x + DLib.cockpit_view_position[racers[playerIndex].d_type].x, racers[playerIndex].DragsterObject.transform.position.y + DLib.cockpit_view_position[racers[playerIndex].d_type].y - (racers[playerIndex].ang_pos.x / 30), racers[playerIndex].DragsterObject.transform.position.z + DLib.cockpit_view_position[racers[playerIndex].d_type].z);
+				camera.transform.LookAt(new Vector3(racers[playerIndex].DragsterObject.transform.position.x + DLib.cockpit_view_position[racers[playerIndex].d_type].x, racers[playerIndex].DragsterObject.transform.position.y + DLib.cockpit_view_position[racers[playerIndex].d_type].y - (racers[playerIndex].ang_pos.x / 30), racers[playerIndex].DragsterObject.transform.position.z + DLib.cockpit_view_position[racers[playerIndex].d_type].z + 2));
 			}else if(cam_type == 3){
 				// Trackside cameras are chosen by the car's z band, checked in ascending order, so
 				// each band applies only above the previous limit.
-				if(racers[playerIndex].d.transform.position.z < START_LINE + 3){
+				if(racers[playerIndex].DragsterObject.transform.position.z < START_LINE + 3){
 					camera.transform.position = new Vector3(0,1.58f,24.86f);
 					camera.transform.LookAt(new Vector3(0,0.11f,0));
-				}else if(racers[playerIndex].d.transform.position.z < 50){
+				}else if(racers[playerIndex].DragsterObject.transform.position.z < 50){
 					camera.transform.position = new Vector3(3.08f,2.87f,50);
-					camera.transform.LookAt(new Vector3(0,0.4f,racers[playerIndex].d.transform.position.z));
-				}else if(racers[playerIndex].d.transform.position.z < 130){
+					camera.transform.LookAt(new Vector3(0,0.4f,racers[playerIndex].DragsterObject.transform.position.z));
+				}else if(racers[playerIndex].DragsterObject.transform.position.z < 130){
 					camera.transform.position = new Vector3(-3.08f,1.87f,130);
 					camera.transform.LookAt(new Vector3(0,0.4f,60));
-				}else if(racers[playerIndex].d.transform.position.z < 200){
+				}else if(racers[playerIndex].DragsterObject.transform.position.z < 200){
 					camera.transform.position = new Vector3(0,1f,200);
 					camera.transform.LookAt(new Vector3(0,1,100));
-				}else if(racers[playerIndex].d.transform.position.z < 276){
+				}else if(racers[playerIndex].DragsterObject.transform.position.z < 276){
 					camera.transform.position = new Vector3(-5.8f,2.5f,264);
 					camera.transform.LookAt(new Vector3(0,0,220));
 				}else{
@@ -131,7 +131,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 			if(cam_type == 0){
 				// After the finish, the camera keeps looking at the player's car only if the
 				// player won on ET or the opponent has not yet crossed.
-				if(racers[playerIndex].et < racers[opponentIndex2].et || racers[opponentIndex2].pos.z < QUARTER_MILE + START_LINE - 1){
+				if(racers[playerIndex].ElapsedTime < racers[opponentIndex2].ElapsedTime || racers[opponentIndex2].pos.z < QUARTER_MILE + START_LINE - 1){
 					camera.transform.LookAt(racers[playerIndex].pos);
 				}
 				cam.fieldOfView = 23 + zoomOut;
@@ -217,7 +217,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 				if(racers[playerIndex].clutch_amt == 0){
 					racers[playerIndex].clutch_amt = .9f;
 					racers[playerIndex].spin_angle = UnityEngine.Random.value * 15 - 7;
-					racers[playerIndex].ang_vel.x -= (racers[playerIndex].clutch_amt * 4.3f);
+					racers[playerIndex].AngularVelocity.x -= (racers[playerIndex].clutch_amt * 4.3f);
 				}
 				racers[playerIndex].clutch_amt = 1;
 			}
@@ -239,7 +239,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 			// from the new amount each time.
 			if(racers[playerIndex].accel_amt < 1){
 				racers[playerIndex].accel_amt += 0.1f;
-				racers[playerIndex].fp=totalForce * racers[playerIndex].accel_amt;
+				racers[playerIndex].ThrottlePosition=totalForce * racers[playerIndex].accel_amt;
 				racers[playerIndex].gas = true;
 			}
 		}
@@ -284,7 +284,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 			// Spin angle range shrinks as tire_temp rises and is zero at tire_temp 1. With no diff
 			// benefit and tire_temp 0, the range is random * 20 - 5, which gives -5 to 15.
 			racers[playerIndex].spin_angle = UnityEngine.Random.value * ((20 - racers[playerIndex].diff_part_benefit) * (1-racers[playerIndex].tire_temp)) - ((10-racers[playerIndex].diff_part_benefit/2) * ((1-racers[playerIndex].tire_temp)/2));
-			racers[playerIndex].ang_vel.x -= ((racers[playerIndex].clutch_amt * .3f) + racers[playerIndex].clutch_part_benefit);
+			racers[playerIndex].AngularVelocity.x -= ((racers[playerIndex].clutch_amt * .3f) + racers[playerIndex].clutch_part_benefit);
 		}
 		// Nitrous stops on release only when nitrous has been bought. Start needs nitrous_amount >
 		// 0 instead.

@@ -791,4 +791,97 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 
         }
     }
+
+    /// <summary>
+    /// Records a part whose cost the shop has already queued, rebuilds the shop car with it and
+    /// shows it equipped.
+    /// </summary>
+    void BuyPart(int category, int slot)
+    {
+        PlayerPrefs.SetInt("part_bought[" + menudrs.DragsterClass + "][" + menudrs.DragsterIndex + "][" + category + "][" + slot + "]", 1);
+        menudrs.part_bought[category][slot] = 1;
+        UpdateShopDragster();
+        menudrs_down = true;
+        NavigateShop(slot, category);
+    }
+
+    /// <summary>
+    /// Builds the dyno chart that updateShop fills and DestroyGraph removes: background, axes, 10
+    /// grid lines, 17 labels, 100 hidden bars, the last run's bars and the MAX HP and RPM texts.
+    /// This run's bars are then kept as the last run.
+    /// </summary>
+    void CreateDynoGraph()
+    {
+        BuildDynoGraphData();
+        float left = Screen.width * 0.15f, bottom = Screen.height * 0.2f, width = Screen.width * 0.7f, height = Screen.height * 0.5f;
+        graph = GraphImage("graph", out graph_go, out graph_rt, left, bottom + height * 0.5f, width, height, new Color(0f, 0f, 0f, 0.6f));
+        graph_vert = GraphImage("graph_vert", out graph_vert_go, out graph_vert_rt, left, bottom + height * 0.5f, 2, height, Color.white);
+        graph_hor = GraphImage("graph_hor", out graph_hor_go, out graph_hor_rt, left, bottom, width, 2, Color.white);
+        graph_grid_go = new GameObject[10]; graph_grid = new RawImage[10]; graph_grid_rt = new RectTransform[10];
+        graph_text_go = new GameObject[17]; graph_text = new Text[17]; graph_text_rt = new RectTransform[17];
+        for (int i = 0; i < 10; i++)
+        {
+            graph_grid[i] = GraphImage("graph_grid" + i, out graph_grid_go[i], out graph_grid_rt[i], left, bottom + height * (i + 1) / 10f, width, 1, Color.gray);
+            graph_text[i] = GraphText("graph_text" + i, out graph_text_go[i], out graph_text_rt[i], left - calcX(60), bottom + height * (i + 1) / 10f, "" + (1100 * (i + 1)));
+        }
+        for (int i = 0; i < 7; i++)
+        {
+            graph_text[10 + i] = GraphText("graph_text" + (10 + i), out graph_text_go[10 + i], out graph_text_rt[10 + i], left + width * i / 6f, bottom - calcY(20), "" + (int)(10000f * i / 6f));
+        }
+        graph_bar_go = new GameObject[100]; graph_bar = new RawImage[100]; graph_bar_rt = new RectTransform[100];
+        last_graph_bar_go = new GameObject[100]; last_graph_bar = new RawImage[100]; last_graph_bar_rt = new RectTransform[100];
+        for (int i = 0; i < 100; i++)
+        {
+            if (last_dyno_pct[0] != -1.0f)
+            {
+                last_graph_bar[i] = GraphImage("last_graph_bar" + i, out last_graph_bar_go[i], out last_graph_bar_rt[i], left + i * width / 100, bottom + last_dyno_pct[i] * height, width / 100, 2, Color.gray);
+                last_graph_bar_go[i].transform.rotation = Quaternion.Euler(0f, 0f, last_dyno_rotation_z[i]);
+                last_graph_bar_go[i].transform.localScale = new Vector3(Mathf.Max(1f, last_dyno_rotation_w[i]), 1f, 1f);
+            }
+            graph_bar[i] = GraphImage("graph_bar" + i, out graph_bar_go[i], out graph_bar_rt[i], left + i * width / 100, bottom + graph_bar_pct[i] * height, width / 100, 2, Color.green);
+            graph_bar_go[i].transform.rotation = Quaternion.Euler(0f, 0f, graph_bar_rotation_z[i]);
+            graph_bar_go[i].transform.localScale = new Vector3(Mathf.Max(1f, graph_bar_rotation_w[i]), 1f, 1f);
+            graph_bar[i].enabled = false;
+            last_dyno_rotation_z[i] = graph_bar_rotation_z[i]; last_dyno_rotation_w[i] = graph_bar_rotation_w[i]; last_dyno_pct[i] = graph_bar_pct[i];
+            PlayerPrefs.SetFloat("last_dyno_rotation_z[" + menudrs.DragsterClass + "][" + menudrs.DragsterIndex + "][" + i + "]", graph_bar_rotation_z[i]);
+            PlayerPrefs.SetFloat("last_dyno_rotation_w[" + menudrs.DragsterClass + "][" + menudrs.DragsterIndex + "][" + i + "]", graph_bar_rotation_w[i]);
+            PlayerPrefs.SetFloat("last_dyno_pct[" + menudrs.DragsterClass + "][" + menudrs.DragsterIndex + "][" + i + "]", graph_bar_pct[i]);
+        }
+        graph_hp = GraphText("graph_hp", out graph_hp_go, out graph_hp_rt, left + calcX(20), bottom + height + calcY(20), "MAX HP: 0");
+        graph_rpm = GraphText("graph_rpm", out graph_rpm_go, out graph_rpm_rt, left + width * 0.6f, bottom + height + calcY(20), "RPM: 0");
+    }
+
+    private RawImage GraphImage(string name, out GameObject go, out RectTransform rt, float x, float y, float w, float h, Color c)
+    {
+        go = new GameObject(name);
+        RawImage img = go.AddComponent<RawImage>();
+        rt = img.GetComponent<RectTransform>();
+        rt.anchorMin = new Vector2(0, 0);
+        rt.anchorMax = new Vector2(0, 0);
+        rt.pivot = new Vector2(0, 0.5f);
+        rt.sizeDelta = new Vector2(w, h);
+        rt.anchoredPosition = new Vector2(x, y);
+        img.color = c;
+        go.transform.SetParent(shop_ui_go.transform, true);
+        return img;
+    }
+
+    private Text GraphText(string name, out GameObject go, out RectTransform rt, float x, float y, string s)
+    {
+        go = new GameObject(name);
+        Text t = go.AddComponent<Text>();
+        rt = t.GetComponent<RectTransform>();
+        rt.anchorMin = new Vector2(0, 0);
+        rt.anchorMax = new Vector2(0, 0);
+        rt.pivot = new Vector2(0, 0.5f);
+        rt.sizeDelta = new Vector2(calcX(200), calcY(30));
+        rt.anchoredPosition = new Vector2(x, y);
+        t.font = Resources.Load("Fonts/SERPNTB") as Font;
+        t.fontSize = (int)(14 * (Screen.width / 752f));
+        t.horizontalOverflow = HorizontalWrapMode.Overflow;
+        t.color = Color.white;
+        t.text = s;
+        go.transform.SetParent(shop_ui_go.transform, true);
+        return t;
+    }
 }
