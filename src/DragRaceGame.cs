@@ -363,9 +363,10 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
 	bool in_pit_from_practice = false;
 	bool touch_for_pit_cancelled = false;
 	/// <summary>
-	/// All three start at -1 rather than 0, so a fresh state holds no race or bracket position.
+	/// this_race starts at the first venue, whose skybox the menu and practice use; the other two
+	/// start at -1, so a fresh state holds no bracket position.
 	/// </summary>
-	int this_race = -1, next_race = -1, my_tournament_position = -1;
+	int this_race = 0, next_race = -1, my_tournament_position = -1;
 	float bracket_timer = 0.0f;
 	bool show_bracket = false;
 	/// <summary>
