@@ -610,7 +610,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
             main_plate_rt[i] = main_plate[i].GetComponent<RectTransform>();
         }
 
-        if (PlayerPrefs.GetInt("steering_touched_off", 0) == 1)
+        if (PlayerPrefs.GetInt("steer_touched_off", 0) == 1)
         {
             steer_touched_off = true;
         }
@@ -703,6 +703,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
             main_setting_text_bg[2].text = "STD";
         }
 
+        competition_level = PlayerPrefs.GetInt("competition", 0);
         competition_text.text = "SKILL: " + skill_level_string[PlayerPrefs.GetInt("competition", 0)];
         competition_text_bg.text = "SKILL: " + skill_level_string[PlayerPrefs.GetInt("competition", 0)];
 

@@ -402,7 +402,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 		season_trophy_to_move = 0;
 		PlayerPrefs.SetInt("season_number",season_number);
 		next_race = 0;
-		PlayerPrefs.SetInt("nextRace",next_race);
+		PlayerPrefs.SetInt("next_race",next_race);
 		// A season has 8 races, each with points for both entries. Record and trophy slots run to
 		// 9.
 		for(int i=0;i<8;i++){

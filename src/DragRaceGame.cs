@@ -370,9 +370,10 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
 	float bracket_timer = 0.0f;
 	bool show_bracket = false;
 	/// <summary>
-	/// Starts at -1 for the same reason, instead of pointing at slot zero.
+	/// my_last_bracket starts at -1 for the same reason, instead of pointing at slot zero;
+	/// my_opponent starts at the first driver, whose reaction a practice tree reads.
 	/// </summary>
-	int my_last_bracket = -1, my_opponent = -1;
+	int my_last_bracket = -1, my_opponent = 0;
 	bool warn_about_quitting = false, warn_about_quitting_tournament = false;
 	float bracket_time = 0;
 	bool count_bracket_time = false;
@@ -398,9 +399,9 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
 
 	bool did_a_level_up = false;
 	/// <summary>
-	/// Starts at -1 rather than at the first league index.
+	/// The league whose tournaments the season runs; both leagues hold the same tournaments.
 	/// </summary>
-	int league = -1;
+	int league = 0;
 	int my_best_round = 0;
 	/// <summary>
 	/// Starts at 3 rather than 0.
