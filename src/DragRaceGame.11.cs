@@ -698,21 +698,24 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
                                 if(tire_amount[pit_tire_alt_amt[0]] > 0) {
                                     tire_amount[pit_tire_alt_amt[0]] -= 1;
                                     PlayerPrefs.SetInt("tire_type[" + (MyClass) + "][" + MyDragsterIndex + "]",pit_tire_alt_amt[0]);
+                                    racers[playerIndex].t_type = pit_tire_alt_amt[0];
                                 }
+                                else continue;
                             }
                             else if(CurrentTouch.position.y < (Screen.height * 0.24f)) { // B tires
                                 if(tire_amount[pit_tire_alt_amt[1]] > 0) {
                                     tire_amount[pit_tire_alt_amt[1]] -= 1;
                                     PlayerPrefs.SetInt("tire_type[" + (MyClass) + "][" + MyDragsterIndex + "]",pit_tire_alt_amt[1]);
+                                    racers[playerIndex].t_type = pit_tire_alt_amt[1];
                                 }
+                                else continue;
                             }
                             else { // A tire
                                 if(tire_amount[racers[playerIndex].t_type] > 0) {
                                     tire_amount[racers[playerIndex].t_type]--;
                                 }
+                                else continue;
                             }
-                            // The tyres are reset to full condition even when no tyre of the
-                            // chosen type was left.
                             PlayerPrefs.SetFloat("tire_condition[" + (MyClass) + "][" + MyDragsterIndex + "]",1.0f);
                             racers[playerIndex].tire_condition = 1.0f;
                             audio.PlayOneShot(wrench);

@@ -319,6 +319,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
     pit_condition_amt[5] = racers[playerIndex].tire_condition;
     pit_condition_gauge_needle[5].transform.rotation = Quaternion.Euler(new Vector3(0, 0, pit_condition_amt[5] * 180.0f));
     pit_cost[5].text = "("+tire_amount[racers[playerIndex].t_type]+")";
+    PlayerPrefs.SetInt("tire_amount["+racers[playerIndex].t_type+"]", tire_amount[racers[playerIndex].t_type]);
     if (racers[playerIndex].t_type == 0){// slicks
       pit_tire_img_alt[0].texture = Resources.Load("Texture/Parts/"+TLib.tire_texture_string[1]) as Texture;
       pit_tire_amt_alt[0].text = "("+tire_amount[1]+")";
