@@ -162,12 +162,12 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
                                                 // The purchase is not subtracted from money here. It
                                                 // is queued in money_to_add, and money_add is set so
                                                 // the pending amount is applied elsewhere.
-                                                if (money >= 500) {
+                                                if (money >= 500 && !dyno_ran) {
                                                     audio.PlayOneShot(blip);
                                                     money_add = true;
                                                     money_to_add += -500;
-                                                    // Buying a dyno run (500) shows the dyno UI unless a
-                                                    // run has already been done.
+                                                    // Buying a dyno run (500) shows the dyno UI. While a
+                                                    // run is shown, the tap is refused with a click.
                                                     if (!dyno_ran) {
                                                         EnableDynoUI();
                                                     }
@@ -177,17 +177,17 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
                                                 }
                                             } else if (CurrentTouch.position.x < Screen.width * 0.50f) {
                                                 audio.PlayOneShot(blip);
-                                                // Opening the tire or engine list hides an unused
-                                                // dyno UI and the other list, so only one overlay
-                                                // shows at a time.
-                                                if (!dyno_ran) {
+                                                // Opening the tire or engine list hides a dyno run
+                                                // and the other list, so only one overlay shows at
+                                                // a time.
+                                                if (dyno_ran) {
                                                     DisableDynoUI();
                                                 }
                                                 DisableShopEngines();
                                                 EnableShopTires();
                                             } else if (CurrentTouch.position.x < Screen.width * 0.75f) {
                                                 audio.PlayOneShot(blip);
-                                                if (!dyno_ran) {
+                                                if (dyno_ran) {
                                                     DisableDynoUI();
                                                 }
                                                 DisableShopTires();
@@ -198,6 +198,8 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
                                                 if (racers[playerIndex].nitrous_amount < 1f) {
                                                     if (money >= 50) {
                                                         PlayerPrefs.SetFloat("nitrous_amount", 1f);
+                                                        racers[playerIndex].nitrous_amount = menudrs.nitrous_amount = 1f;
+                                                        p_name[3].text = "FULL"; p_cost[3].text = "";
                                                         audio.PlayOneShot(nitro_fill);
                                                         money_add = true;
                                                         money_to_add += -50;
@@ -318,7 +320,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
                                             if (PlayerPrefs.GetInt("motor_bought[" + MyClass + "][" + MyDragsterIndex + "][0]", 0) == 0) {
                                                 if (money >= MLib.motor_cost[0]) {
                                                     money_add = true;
-                                                    money_to_add = -MLib.motor_cost[0];
+                                                    money_to_add += -MLib.motor_cost[0];
                                                     PlayerPrefs.SetInt("motor_bought[" + MyClass + "][" + MyDragsterIndex + "][0]", 1);
                                                     PlayerPrefs.SetInt("motor_type[" + MyClass + "][" + MyDragsterIndex + "]", 0);
                                                 } else {
@@ -372,9 +374,10 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
                                                 }
                                             }
                                         }
-                                        // The shop car is rebuilt, and the engine category icon is
-                                        // reloaded, so they show whichever motor type is now set.
+                                        // The shop car is rebuilt, and the list and the engine category
+                                        // icon are reloaded, so they show whichever motor type is now set.
                                         UpdateShopDragster();
+                                        EnableShopEngines();
                                         p_type[2].texture = Resources.Load("Texture/Parts/" + MLib.motor_shop_string[menudrs.m_type]) as Texture;
                                     } else {
                                         if(showing_tires) { 

@@ -389,7 +389,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                     p_type[2].texture = Resources.Load("Texture/Parts/" + MLib.motor_shop_string[menudrs.m_type]) as Texture;
                 }
                 // buy motor 3
-                else if (Input.GetKeyUp(KeyCode.P))
+                else if (Input.GetKeyUp(KeyCode.P) && DLib.jet_option[menudrs.DragsterClass] == 1)
                 {
                     if (PlayerPrefs.GetInt("motor_bought[" + MyClass + "][" + MyDragsterIndex + "][" + 3 + "]", 0) == 0)
                     {
@@ -830,9 +830,10 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
         }
         graph_bar_go = new GameObject[100]; graph_bar = new RawImage[100]; graph_bar_rt = new RectTransform[100];
         last_graph_bar_go = new GameObject[100]; last_graph_bar = new RawImage[100]; last_graph_bar_rt = new RectTransform[100];
+        bool had_last = last_dyno_pct[0] != -1.0f;
         for (int i = 0; i < 100; i++)
         {
-            if (last_dyno_pct[0] != -1.0f)
+            if (had_last)
             {
                 last_graph_bar[i] = GraphImage("last_graph_bar" + i, out last_graph_bar_go[i], out last_graph_bar_rt[i], left + i * width / 100, bottom + last_dyno_pct[i] * height, width / 100, 2, Color.gray);
                 last_graph_bar_go[i].transform.rotation = Quaternion.Euler(0f, 0f, last_dyno_rotation_z[i]);
