@@ -631,7 +631,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                         // The settings rows are stacked by height: above 75% toggles steering,
                         // 50–75% toggles shifting, and 25–50% toggles the start tree. Taps between
                         // 10% and 25% do nothing. Only the settings labels are updated here; the
-                        // main-menu short labels are not.
+                        // main-menu short labels follow when the screen is left.
                         if (CurrentTouch.position.y > Screen.height * 0.75f)
                         {
 

@@ -43,6 +43,22 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
         break;
       case 7: // off settings
         DisableSettings();
+        // The main menu's short labels follow the toggles made on the settings screen.
+        if (racers[playerIndex].steering){
+          main_setting_text[0].text = "ON"; main_setting_text_bg[0].text = "ON";
+        }else{
+          main_setting_text[0].text = "OFF"; main_setting_text_bg[0].text = "OFF";
+        }
+        if (racers[playerIndex].automatic){
+          main_setting_text[1].text = "AUT"; main_setting_text_bg[1].text = "AUT";
+        }else{
+          main_setting_text[1].text = "MAN"; main_setting_text_bg[1].text = "MAN";
+        }
+        if (pro_tree){
+          main_setting_text[2].text = "PRO"; main_setting_text_bg[2].text = "PRO";
+        }else{
+          main_setting_text[2].text = "STD"; main_setting_text_bg[2].text = "STD";
+        }
         break;
       // Resets the main menu slide offsets to ±176, so the next entry to main starts from the same
       // positions.
@@ -272,6 +288,11 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
       settings_shift.text = "AUTO";
     }else{
       settings_shift.text = "MANUAL";
+    }
+    if (pro_tree){
+      settings_tree.text = "PRO";
+    }else{
+      settings_tree.text = "STANDARD";
     }
   }
 
