@@ -406,6 +406,8 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
 
   void EnableNet(){
     net_ui.enabled = true;
+    // DisableNet closed the last connection, so each entry opens a new one.
+    load_net_first = true;
 
     // Slot 3 is the custom wager entry. Its game fields stay hidden and only its wager text is
     // shown. Slots 0 to 2 start hidden until games are received.
