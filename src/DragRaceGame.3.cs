@@ -746,9 +746,9 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
             stream.Write(postData, 0, postData.Length);
         }
 
-        var response = (System.Net.HttpWebResponse)request.GetResponse();
-
         try {
+
+            var response = (System.Net.HttpWebResponse)request.GetResponse();
 
             string response_st = new System.IO.StreamReader(response.GetResponseStream()).ReadToEnd();
 

@@ -15,8 +15,8 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
    
 
     /// <summary>
-    /// Ranking is fetched only once; later calls reuse the cached arrays and only refresh the first
-    /// entry's profile.
+    /// Ranking is fetched only once; later calls reuse the cached arrays and fill the rows again
+    /// from the first entry's profile.
     /// </summary>
     void DoStandings()
     {
@@ -91,6 +91,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 
         // This runs on both branches, so the first ranked player's profile is requested even when
         // the fetch was skipped or failed.
+        standings_next_name = standings_next_pic = 0;
         SetRankFBStuff(main_standings_fbid[0]);
 
     }
