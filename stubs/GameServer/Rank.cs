@@ -15,7 +15,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 
-static class Rank
+public static class Rank
 {
 	class Rec { public string fbid; public int level, won, lost; public double pct { get { return won + lost > 0 ? (double)won / (won + lost) : 0; } } }
 	static readonly Dictionary<string, Rec> recs = new Dictionary<string, Rec>();
