@@ -332,7 +332,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 				result_calculated = true;
 				
 				if(practice == true) {
-					if(racers[playerIndex].crashed == true) {
+					if(racers[playerIndex].crashed == true || racers[playerIndex].foulStart == true) {
 						lane1_race_over_et.text = "No bonus";
 					}
 					else {
