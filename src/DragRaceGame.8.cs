@@ -279,15 +279,14 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 			racers[playerIndex].steered = .2f *  (tilt.x / .2f);
 		}
 
-		if(Input.GetKeyDown(KeyCode.N) && racers[playerIndex].nitrous_amount > 0){ //Nitrous
+		if(Input.GetKeyDown(KeyCode.N) && racers[playerIndex].nitrous_bought && racers[playerIndex].nitrous_amount > 0){ //Nitrous
 			racers[playerIndex].doing_nitrous = true;
 			// Spin angle range shrinks as tire_temp rises and is zero at tire_temp 1. With no diff
 			// benefit and tire_temp 0, the range is random * 20 - 5, which gives -5 to 15.
 			racers[playerIndex].spin_angle = UnityEngine.Random.value * ((20 - racers[playerIndex].diff_part_benefit) * (1-racers[playerIndex].tire_temp)) - ((10-racers[playerIndex].diff_part_benefit/2) * ((1-racers[playerIndex].tire_temp)/2));
 			racers[playerIndex].AngularVelocity.x -= ((racers[playerIndex].clutch_amt * .3f) + racers[playerIndex].clutch_part_benefit);
 		}
-		// Nitrous stops on release only when nitrous has been bought. Start needs nitrous_amount >
-		// 0 instead.
+		// Nitrous starts and stops on the N key only when nitrous has been bought.
 		if(Input.GetKeyUp(KeyCode.N) && racers[playerIndex].nitrous_bought){ //Nitrous Up
 			racers[playerIndex].doing_nitrous = false;
 		}
