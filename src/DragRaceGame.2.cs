@@ -467,7 +467,7 @@ public partial class DragRaceGame : MonoBehaviour , IStoreListener
 		new []{ "Great" , "Savage" , "Top dog!" }
 	};
 
-	private bool tutorial_run = true;
+	private bool tutorial_run = false;
 	private bool tutorial_show=true;
 	private float tutorial_gas_pedal_y = tutorial_gas_pedal_y_start;
 	private float tutorial_clutch_pedal_y = -1000;
