@@ -277,6 +277,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
         {
 
             lane1_img.enabled = false;
+            lane2_img.enabled = true;
             // A loaded profile picture is preferred. Otherwise the bundled texture for the
             // driver's id is loaded from Resources.
             if (fb_img_set)
@@ -288,8 +289,10 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                 lane2_img.texture = Resources.Load("Texture/Players/" + player_img_string[myIndex]) as Texture;
             }
             lane1_name.enabled = false;
+            lane2_name.enabled = true;
             lane2_name.text = players[myIndex];
             lane1_name_bg.enabled = false;
+            lane2_name_bg.enabled = true;
             lane2_name_bg.text = players[myIndex];
 
         }
@@ -305,8 +308,10 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
             }
             lane1_img.enabled = true;
             lane2_img.enabled = false;
+            lane1_name.enabled = true;
             lane1_name.text = players[myIndex];
             lane2_name.enabled = false;
+            lane1_name_bg.enabled = true;
             lane1_name_bg.text = players[myIndex];
             lane2_name_bg.enabled = false;
         }
