@@ -177,6 +177,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
         if (!created_showroom_dragsters){
           CreateShowRoomDragsters();
         }
+        ChangeShowroomDragsters(0);
         // The fourth showroom dragster (index 3) is shown dimly lit with a "no ads" overlay while
         // ads are still on. Light settings for the other dragsters come from the tod_rotation[1]
         // sun angle.
