@@ -524,6 +524,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                 else
                 {
                     money += money_to_add;
+                    money_to_add = 0;
                     money_add = false;
                     PlayerPrefs.SetInt("m", money);
                 }
@@ -552,6 +553,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                 else
                 {
                     money += money_to_add;
+                    money_to_add = 0;
                     money_add = false;
                     PlayerPrefs.SetInt("m", money);
                     if (money <= 0)
