@@ -248,11 +248,14 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 				LeaveNetRace();
 			}else{
 				// Leaving counts only once a result exists. A win records the previous round as
-				// best and recalculates results. A loss also pays out for that round and closes
-				// the race.
+				// best, pays the prize after the final and recalculates results. A loss pays out
+				// for that round and closes the race.
 				if(result_calculated){
 					if(myDriverWon == 1){
 						my_best_round = round - 1;
+						if(round == 3){
+							CalculatePayout(3);
+						}
 						load_first_bracket = true;
 						CalculateRaceResults();
 						LeaveRace();
@@ -377,6 +380,12 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 				DisableStandings();
 				SetSeasonEndInfo();
 				EnableSeasonOver();
+				if(sponsor_level > -1){
+					season_winnings += sponsor_tournament_pay[sponsor_level];
+				}
+				money_add = true;
+				money_to_add += season_winnings;
+				season_winnings = 0;
 			}else{ //Create New Season
 				showing_season_over = false;
 				ResetSeason();
