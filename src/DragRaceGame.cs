@@ -379,10 +379,10 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
 	bool count_bracket_time = false;
 	bool race_over = false;
 	/// <summary>
-	/// These indices start at -1. A value of 0 here would already be a real index rather than an
-	/// empty starting state.
+	/// opD_to_set_in_goToRace starts at -1 rather than at a real index; myD_to_set_in_goToRace starts
+	/// at the first car, whose tyres the standings view reads before any tournament is entered.
 	/// </summary>
-	int myD_to_set_in_goToRace = -1, opD_to_set_in_goToRace = -1;
+	int myD_to_set_in_goToRace = 0, opD_to_set_in_goToRace = -1;
 	bool steer_touched_off = false;
 
 	float dr_delta_pct = 0.0f, secondRacerAmount = 0.0f, firstRacerAmount = 0.0f;
