@@ -168,6 +168,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
         break;
       case 4: // to net from main
         EnableBG();
+        DisablePlay();
         DisableMain();
         EnableNet();
         SetMenuButtons("MAIN", string.Empty, string.Empty);
@@ -416,8 +417,8 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
       net_game_rx_net_id[i] = -1;
     }
     // Sends "done" before closing, so the server is told the client is leaving. Setting net to
-    // null stops this from running twice on later calls.
-    if (net != null){ // destroy net
+    // null stops this from running twice on later calls. A race host keeps it to confirm the race.
+    if (net != null && !accepting_accepted_challenge){ // destroy net
       net.send("done");
       net.closeSocket();
       net = null;

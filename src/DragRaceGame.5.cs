@@ -85,7 +85,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
 
                 if (net_game_feed_ok && net_game_feed[5].Equals(("0")))
                 {
-                    if (!challenge_autodeny_list.Contains(net_game_feed[10]))
+                    if (!challenge_autodeny_list.Contains(int.Parse(net_game_feed[10])))
                     {
                         for (int i = 0; i < 3; i++)
                         {
@@ -142,7 +142,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
                 {
                     if (int.Parse(net_game_feed[6]) == net_id)
                     {
-                        if (!accept_autodeny_list.Contains(net_game_feed[6]))
+                        if (!accept_autodeny_list.Contains(int.Parse(net_game_feed[10])))
                         {
                             if (!net_game_rx[3])
                             {

@@ -315,6 +315,8 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 			playnet.closeSocket();
 			playnet = null;
 		}catch{}
+		accepting_accepted_challenge = false;
+		DisableNet();
 		load_net_first = true;
 		// Slot 3 holds the challenge this player sent. Otherwise the accepted challenge's button
 		// is restored.
