@@ -15,18 +15,8 @@ using System.Threading;
 /// </summary>
 public class Net {
 
-	static string relay_host = "127.0.0.1";
-	static int relay_port = 7881;
-
-	static Net() {
-		string s = Environment.GetEnvironmentVariable("DRAGRACE_RELAY");
-		int i = s == null ? -1 : s.LastIndexOf(':');
-		int p;
-		if(i > 0 && int.TryParse(s.Substring(i + 1), out p)) {
-			relay_host = s.Substring(0, i);
-			relay_port = p;
-		}
-	}
+	string relay_host = "127.0.0.1";
+	int relay_port = 7881;
 
 	object sync = new object();
 	volatile int generation;      // bumped on every new connection; old threads then quit
@@ -38,6 +28,13 @@ public class Net {
 	List<string> inbox = new List<string>();
 
 	public Net() {
+		string s = Environment.GetEnvironmentVariable("DRAGRACE_RELAY");
+		int i = s == null ? -1 : s.LastIndexOf(':');
+		int p;
+		if(i > 0 && int.TryParse(s.Substring(i + 1), out p)) {
+			relay_host = s.Substring(0, i);
+			relay_port = p;
+		}
 	}
 
 	public void setupSocket(int id) {
@@ -126,10 +123,10 @@ public class Net {
 			try {
 				c.NoDelay = true;
 				c.SendTimeout = 500;
-				bool ok = c.ConnectAsync(relay_host, relay_port).Wait(3000);
+				c.Connect(relay_host, relay_port);   // on this thread: no wait on the thread pool
 				NetworkStream s;
 				lock(sync) {
-					if(gen != generation || !ok) throw new IOException("not connected");
+					if(gen != generation) throw new IOException("not connected");
 					tcp = c;
 					stream = s = c.GetStream();
 					write("JOIN " + my_id + " " + room);

@@ -822,8 +822,8 @@ namespace UnityEngine
     // A getter of another type than the stored one gives its default, as Unity does on the devices.
     public static class PlayerPrefs
     {
-        internal static readonly SortedDictionary<string, object> data = new SortedDictionary<string, object>(StringComparer.Ordinal);
-        static string file;
+        internal static SortedDictionary<string, object> data = new SortedDictionary<string, object>(StringComparer.Ordinal);
+        internal static string file;
 
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => data.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
@@ -855,7 +855,7 @@ namespace UnityEngine
         internal static void Load(string path)
         {
             file = path;
-            data.Clear();
+            data = new SortedDictionary<string, object>(StringComparer.Ordinal);
             if (path is null || !File.Exists(path)) return;
             foreach (string line in File.ReadAllLines(path)) {
                 string[] part = line.Split('\t');
@@ -966,34 +966,33 @@ namespace UnityEngine
     public static class Host
     {
         internal const float Step = 0.02f;
-        internal static readonly List<GameObject> scene = new List<GameObject>();
-        internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-        internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>(), released = new HashSet<KeyCode>();
-        internal static readonly List<Touch> touches = new List<Touch>();
+        internal static List<GameObject> scene = new List<GameObject>();
+        internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        internal static HashSet<KeyCode> held = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>(), released = new HashSet<KeyCode>();
+        internal static List<Touch> touches = new List<Touch>();
         static readonly Dictionary<(Type, string), (MethodInfo method, bool takesArg)> messages = new Dictionary<(Type, string), (MethodInfo, bool)>();
         static readonly object outputLock = new object();
         static double fixedTime;
 
         public static TextWriter Output { get; set; } = Console.Out;
-        public static List<Exception> Exceptions { get; } = new List<Exception>();
+        public static List<Exception> Exceptions { get; private set; } = new List<Exception>();
         public static Vector3 Acceleration { get; set; }
         public static IReadOnlyList<GameObject> Objects => scene;
         public static int FrameCount { get; private set; }
 
         // A fresh world: no scene objects, time 0, no input, PlayerPrefs read from prefsFile (null: kept in memory only).
+        // The world before it stays as it was, and World can switch back to it.
         public static void Reset(string prefsFile = null, int seed = 0)
         {
-            foreach (GameObject g in scene) {
-                g.dead = true;
-                foreach (Component c in g.components) c.dead = true;
-            }
-            scene.Clear();
-            behaviours.Clear();
-            held.Clear();
-            pressed.Clear();
-            released.Clear();
-            touches.Clear();
-            Exceptions.Clear();
+            current.Save();
+            current = new WorldState();
+            scene = new List<GameObject>();
+            behaviours = new List<MonoBehaviour>();
+            held = new HashSet<KeyCode>();
+            pressed = new HashSet<KeyCode>();
+            released = new HashSet<KeyCode>();
+            touches = new List<Touch>();
+            Exceptions = new List<Exception>();
             Acceleration = default;
             FrameCount = 0;
             fixedTime = 0;
@@ -1003,6 +1002,47 @@ namespace UnityEngine
             PlayerPrefs.Load(prefsFile);
             Resources.cache.Clear();
             Resources.root = null;
+        }
+
+        // One game's world: its scene, input, time, random, PlayerPrefs, exceptions and output. Get it, and set it between
+        // frames to switch worlds, so that two games (two devices) can run side by side in one process.
+        public sealed class WorldState
+        {
+            List<GameObject> scene;
+            List<MonoBehaviour> behaviours;
+            HashSet<KeyCode> held, pressed, released;
+            List<Touch> touches;
+            double fixedTime;
+            int frameCount;
+            Vector3 acceleration;
+            float timeScale, deltaTime;
+            System.Random random;
+            SortedDictionary<string, object> prefs;
+            string prefsFile;
+            List<Exception> exceptions;
+            TextWriter output;
+
+            internal void Save()
+            {
+                (scene, behaviours, held, pressed, released, touches) = (Host.scene, Host.behaviours, Host.held, Host.pressed, Host.released, Host.touches);
+                (fixedTime, frameCount, acceleration, timeScale, deltaTime) = (Host.fixedTime, FrameCount, Acceleration, Time.timeScale, Time.deltaTime);
+                (random, prefs, prefsFile, exceptions, output) = (Random.source, PlayerPrefs.data, PlayerPrefs.file, Exceptions, Output);
+            }
+
+            internal void Enter()
+            {
+                (Host.scene, Host.behaviours, Host.held, Host.pressed, Host.released, Host.touches) = (scene, behaviours, held, pressed, released, touches);
+                (Host.fixedTime, FrameCount, Acceleration, Time.timeScale, Time.deltaTime) = (fixedTime, frameCount, acceleration, timeScale, deltaTime);
+                (Random.source, PlayerPrefs.data, PlayerPrefs.file, Exceptions, Output) = (random, prefs, prefsFile, exceptions, output);
+            }
+        }
+
+        static WorldState current = new WorldState();
+
+        public static WorldState World
+        {
+            get => current;
+            set { current.Save(); value.Enter(); current = value; }
         }
 
         // One frame of 0.02 s times timeScale: fixed steps, Start where due, Update; then input edges pass.

@@ -13,7 +13,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 
-class Relay
+public static class Relay
 {
 	class Client { public int id, room; public StreamWriter w; }
 	static readonly Dictionary<int, List<Client>> rooms = new Dictionary<int, List<Client>>();
@@ -30,15 +30,18 @@ class Relay
 			else if (args[i] == "--data") data = args[i + 1];
 			else { Console.Error.WriteLine("usage: GameServer [--relay PORT] [--http PORT] [--data FILE]"); Environment.Exit(2); }
 		}
-		TcpListener relay = new TcpListener(IPAddress.Loopback, relay_port);
-		relay.Start();
+		Start(relay_port);
 		Rank.Start(http_port, data);
 		Console.WriteLine("GameServer: relay on 127.0.0.1:" + relay_port + ", rank service on http://127.0.0.1:" + http_port + "/drt/svlt/GetRank");
-		while (true)
-		{
-			TcpClient c = relay.AcceptTcpClient();
-			new Thread(() => Serve(c)) { IsBackground = true }.Start();
-		}
+		Thread.Sleep(Timeout.Infinite);
+	}
+
+	/// <summary>Listens on 127.0.0.1:port and serves each client on a background thread.</summary>
+	public static void Start(int port)
+	{
+		TcpListener relay = new TcpListener(IPAddress.Loopback, port);
+		relay.Start();
+		new Thread(() => { while (true) { TcpClient c = relay.AcceptTcpClient(); new Thread(() => Serve(c)) { IsBackground = true }.Start(); } }) { IsBackground = true }.Start();
 	}
 
 	static void Serve(TcpClient tcp)

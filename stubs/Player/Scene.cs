@@ -24,6 +24,7 @@ public static class Scene
 		go.AddComponent<Light>();
 		DragRaceGame game = go.AddComponent<DragRaceGame>();
 		FillInspector(game);
+		NetPanels(game);
 		go.SetActive(true);
 		return game;
 	}
@@ -34,6 +35,14 @@ public static class Scene
 	{
 		GameObject go = new GameObject(name);
 		return t == typeof(GameObject) ? (UnityEngine.Object)go : go.AddComponent(t);
+	}
+
+	/// <summary>Each of the lobby's three challenge panels (game_one, game_two, game_three) holds its slot's picture and texts.</summary>
+	static void NetPanels(DragRaceGame game)
+	{
+		foreach (FieldInfo f in typeof(DragRaceGame).GetFields())
+			if (f.Name.StartsWith("net_game_") && typeof(Component).IsAssignableFrom(f.FieldType.GetElementType() ?? typeof(object)))
+				for (int i = 0; i < 3; i++) ((Component)((Array)f.GetValue(game)).GetValue(i)).transform.parent = GameObject.Find(others[2 + i]).transform;
 	}
 
 	/// <summary>The Inspector's part: serialized object fields left null get an object of their own; null array slots too; null arrays become empty.</summary>
