@@ -150,42 +150,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                                 ChangeState(state, GAME_SEASON);
                             }
                         } else {
-                            if(racers[playerIndex].tires_failed){
-                                int temp12 = PlayerPrefs.GetInt("tire_amount[" + racers[playerIndex].t_type + "]", 0);
-                                if(temp12 > 0){
-                                    temp12--;
-                                    PlayerPrefs.SetInt("tire_amount[" + racers[playerIndex].t_type + "]", temp12);
-                                    racers[playerIndex].tire_condition = 1.0f;
-                                    PlayerPrefs.SetInt("tire_condition[" + racers[playerIndex].DragsterClass + "][" + racers[playerIndex].DragsterIndex + "]", 1);
-
-                                } else {
-                                    money_add = true;
-                                    money_to_add += -TLib.tire_cost[racers[playerIndex].t_type];
-                                    if(money < (money_to_add*-1)){
-                                        money_to_add+=(int)(money*-0.1f);
-                                    }
-                                    racers[playerIndex].tire_condition = 1.0f;
-                                    PlayerPrefs.SetInt("tire_condition[" + racers[playerIndex].DragsterClass + "][" + racers[playerIndex].DragsterIndex + "]", 1);
-
-                                }
-                            }else {
-                                money_add = true;
-                                // This test is not the same as the net-race branch: money must be
-                                // greater than -fix_cost, so a non-negative balance always pays
-                                // the full fix_cost.
-                                if(money > (racers[playerIndex].fix_cost*-1)){
-                                    money_to_add+=-racers[playerIndex].fix_cost;
-                                } else {
-                                    money_to_add+=(int)(money*-0.25f);
-                                }
-                                for(int i = 0; i < 4; i++){
-                                    PlayerPrefs.SetFloat("part_condition[" + racers[playerIndex].DragsterClass + "][" + racers[playerIndex].DragsterIndex + "][" + i + "]", 1f);
-                                    racers[playerIndex].part_condition[i] = 1.0f;
-                                }
-
-                            }
-
-                            show_repair = false;
+                            PayRepair();
                             
                             // myDriverWon of 1 advances the bracket and pays the final round only
                             // after winning round 3. A value of -1 pays out for the last round
@@ -425,6 +390,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                                         } else {
                                             cam_lock = true;
                                             PlayerPrefs.SetInt("cam_lock", 1);
+                                            PlayerPrefs.SetInt("cam_type", cam_type); // Start reads it back while locked
                                             cam_lock_img.texture = Resources.Load("Texture/cam_lock_on") as Texture;
                                         }
                                     }
@@ -904,4 +870,43 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
             }
     }
 
+    /// <summary>Pays a tournament car's repair: a spare or bought tyre set, or the fixed parts; closes the repair screen.</summary>
+    private void PayRepair(){
+        if(racers[playerIndex].tires_failed){
+            int temp12 = PlayerPrefs.GetInt("tire_amount[" + racers[playerIndex].t_type + "]", 0);
+            if(temp12 > 0){
+                temp12--;
+                PlayerPrefs.SetInt("tire_amount[" + racers[playerIndex].t_type + "]", temp12);
+                racers[playerIndex].tire_condition = 1.0f;
+                PlayerPrefs.SetInt("tire_condition[" + racers[playerIndex].DragsterClass + "][" + racers[playerIndex].DragsterIndex + "]", 1);
+
+            } else {
+                money_add = true;
+                money_to_add += -TLib.tire_cost[racers[playerIndex].t_type];
+                if(money < (money_to_add*-1)){
+                    money_to_add+=(int)(money*-0.1f);
+                }
+                racers[playerIndex].tire_condition = 1.0f;
+                PlayerPrefs.SetInt("tire_condition[" + racers[playerIndex].DragsterClass + "][" + racers[playerIndex].DragsterIndex + "]", 1);
+
+            }
+        }else {
+            money_add = true;
+            // This test is not the same as the net-race branch: money must be
+            // greater than -fix_cost, so a non-negative balance always pays
+            // the full fix_cost.
+            if(money > (racers[playerIndex].fix_cost*-1)){
+                money_to_add+=-racers[playerIndex].fix_cost;
+            } else {
+                money_to_add+=(int)(money*-0.25f);
+            }
+            for(int i = 0; i < 4; i++){
+                PlayerPrefs.SetFloat("part_condition[" + racers[playerIndex].DragsterClass + "][" + racers[playerIndex].DragsterIndex + "][" + i + "]", 1f);
+                racers[playerIndex].part_condition[i] = 1.0f;
+            }
+
+        }
+
+        show_repair = false;
+    }
 }

@@ -654,6 +654,8 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
             driver_img.texture = Resources.Load("Texture/Players/" + player_img_string[stock_racer]) as Texture;
         }
         else{
+            myIndex = stock_racer = PlayerPrefs.GetInt("stock_racer", myIndex); // the slot given before signing in
+            players[myIndex] = my_fb_name;
 
             try {
 

@@ -11,6 +11,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
 	{
 		DoKeyStroke_Net ();
 		DoTouchScreen_Net ();
+		if (net == null && !load_net_first) return; // the lobby was left this frame
 
         if (load_net_first) {
             load_net_first = false;
@@ -450,11 +451,11 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
 					else 
 					{
                         tree_timer_fix = System.DateTime.Now.Millisecond;
-                        if (tree_timer_fix < long.Parse(net_string[2]))
+                        if (tree_timer_fix < long.Parse(net_string[3]))
                         {
-                            tree_timer_fix += 1;
+                            tree_timer_fix += 1000; // the second rolled over
                         }
-						drag_start_wait -= tree_timer_fix - int.Parse(net_string[2]);
+						drag_start_wait -= (tree_timer_fix - int.Parse(net_string[3])) / 1000f; // ms to s
 					}
 				} else {
 					playnet_not_received_holddown -= Time.deltaTime;

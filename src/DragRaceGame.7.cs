@@ -301,6 +301,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener{
 		// changeCamera reads camera and cam, so both must be found first; GameObject.Find returns
 		// null if no object is named "main_camera".
 		changeCamera (camera_type_default);
+		if (cam_lock) cam_type = PlayerPrefs.GetInt("cam_type", 0); // the locked view is kept for the next race
 	}
 
 	private void changeCamera(int c){

@@ -197,6 +197,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 			}else{
 				cam_lock = true;
 				PlayerPrefs.SetInt("cam_lock", 1);
+				PlayerPrefs.SetInt("cam_type", cam_type); // Start reads it back while locked
 				cam_lock_img.texture = Resources.Load("Texture/cam_lock_on") as Texture;
 			}
 		}
@@ -249,8 +250,9 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 			}else{
 				// Leaving counts only once a result exists. A win records the previous round as
 				// best, pays the prize after the final and recalculates results. A loss pays out
-				// for that round and closes the race.
+				// for that round and closes the race. A repair result is paid first, as its tap does.
 				if(result_calculated){
+					if(show_repair && !practice) PayRepair();
 					if(myDriverWon == 1){
 						my_best_round = round - 1;
 						if(round == 3){

@@ -737,9 +737,9 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 
             if (hp_map_index == 0)
             {
-                // In the first group the step is hp_map[1] itself, not a difference, so bars 0 to
-                // 9 climb from hp_map[0] by tenths of hp_map[1].
-                sm_val = menudrs.hp_map[1];
+                // In the first group the step is the rise to hp_map[1], so bars 0 to 9 climb from
+                // hp_map[0] by tenths of that rise, as in the other groups.
+                sm_val = menudrs.hp_map[1] - menudrs.hp_map[0];
             }
             else if (hp_map_index < 10)
             {

@@ -87,12 +87,20 @@ namespace Facebook.Unity {
 				if (line.StartsWith(id + ":", StringComparison.Ordinal)) return line.Substring(id.Length + 1);
 			return null;
 		}
+		// Runs on one machine write one at a time (no sign-in is lost), and readers never see a half-written file.
 		static void Remember(string id, string name) {
 			string f = UsersFile();
-			var lines = new List<string>(File.Exists(f) ? File.ReadAllLines(f) : new string[0]);
-			lines.RemoveAll(l => l.StartsWith(id + ":", StringComparison.Ordinal));
-			lines.Add(id + ":" + name);
-			File.WriteAllLines(f, lines);
+			using (var writing = new System.Threading.Mutex(false, "dragrace-fb-users")) {
+				writing.WaitOne();
+				try {
+					var lines = new List<string>(File.Exists(f) ? File.ReadAllLines(f) : new string[0]);
+					lines.RemoveAll(l => l.StartsWith(id + ":", StringComparison.Ordinal));
+					lines.Add(id + ":" + name);
+					string aside = f + "." + Environment.ProcessId + ".tmp";
+					File.WriteAllLines(aside, lines);
+					File.Move(aside, f, true);
+				} finally { writing.ReleaseMutex(); }
+			}
 		}
 		static string Quote(string s) { return "\"" + s.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\""; }
 	}

@@ -30,6 +30,7 @@ public class MainMenuTests
 			Assert.Equal(errors, Host.Exceptions.Count);
 			game.Play(trips[i, 2] + "\nframes 3");
 			Assert.Contains("main_ui", Canvases(game));
+			Assert.Equal(errors, Host.Exceptions.Count);
 		}
 	}
 

@@ -115,6 +115,36 @@ public class OnlineTests
 		Assert.Contains("money_text: $29000", sb);
 	}
 
+	// B stages first; A stages last, starts its tree and sends its clock. B's device stalls half a second before it
+	// reads it, then starts its tree that much sooner: both greens come together.
+	[Fact]
+	public void TheLastToStageSendsItsClockAndBothTreesTurnGreenTogether()
+	{
+		Matched();
+		B("down M\nframes 15\nkey A");
+		Run(2);
+		A("down M\nframes 15\nkey A");
+		for (int f = 0; f < 500; f++)
+		{
+			Host.World = wa;
+			Host.Frame();
+			if (a.Field<float>("drag_start_wait") < 2) break;
+			Host.World = wb;
+			Host.Frame();
+			Thread.Sleep(1);
+		}
+		Assert.Equal(2, b.Field<float>("drag_start_wait"));
+		for (int i = 0; i < 25; i++) { Host.Frame(); Thread.Sleep(20); }
+		int[] green = { -1, -1 };
+		for (int f = 0; f < 300 && (green[0] < 0 || green[1] < 0); f++)
+		{
+			Run(0.02f);
+			if (green[0] < 0 && a.Field<int>("tree_light_on") == 3) green[0] = f;
+			if (green[1] < 0 && b.Field<int>("tree_light_on") == 3) green[1] = f;
+		}
+		Assert.InRange(green[0] - green[1], -5, 5);
+	}
+
 	[Fact]
 	public void BothFoulingIsATieThatGivesTheWagerBack()
 	{

@@ -91,6 +91,9 @@ public class PracticeTests
 		Assert.Contains("lane1_speed_text: BURNOUT", game.Screen());
 		Assert.Equal(3, game.Field<int>("cam_type"));
 		Assert.Contains("cam_lock\t1", game.Play("prefs"));
+		game.Restart();
+		game.Play(ToLine);
+		Assert.Equal(3, game.Field<int>("cam_type"));
 	}
 
 	[Fact]

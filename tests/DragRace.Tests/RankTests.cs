@@ -64,6 +64,17 @@ public class RankTests
 	}
 
 	[Fact]
+	public void SignedInPlayerKeepsTheDriverSlotAndNameAfterARestart()
+	{
+		Game game = Play("3007:Gus Grissom", 0, 0);
+		int slot = PlayerPrefs.GetInt("stock_racer");
+		game.Restart();
+		game.Play("frames 30");
+		Assert.Equal(slot, game.Field<int>("myIndex"));
+		Assert.Equal("GUS", game.Field<string[]>("players")[slot]);
+	}
+
+	[Fact]
 	public void StandingsListTwoPlayersByWinShareAndRefill()
 	{
 		Play("3002:Bob Stone", 10, 2);

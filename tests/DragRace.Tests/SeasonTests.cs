@@ -77,8 +77,10 @@ public class SeasonTests
 		Assert.Empty(Host.Exceptions);
 	}
 
-	[Fact]
-	public void CrashInAHeatShowsTheFixCostAndTheTapPaysItAndEndsTheTournament()
+	[Theory]
+	[InlineData("tap 0.5 0.4")]
+	[InlineData("key T")]
+	public void CrashInAHeatShowsTheFixCostAndTheTapOrKeyTPaysItAndEndsTheTournament(string leave)
 	{
 		string parts = "";
 		for (int i = 0; i < 4; i++) parts += "float part_condition[0][0][" + i + "] 0.001\n";
@@ -86,7 +88,7 @@ public class SeasonTests
 		game.Play("frames 30\nkey E\nframes 5\ntap 0.5 0.25\nframes 30");
 		Heat(game);
 		int fix = int.Parse(Regex.Match(game.Screen(), @"FIX \$(\d+)").Groups[1].Value);
-		game.Play("tap 0.5 0.4\nframes 60");
+		game.Play(leave + "\nframes 60");
 		Assert.Contains("payout_name: won $75", game.Screen());
 		Assert.Contains("money_text: $" + (32800 - fix), game.Screen());
 		game.Play("tap 0.5 0.4\nframes 30");

@@ -66,6 +66,7 @@ public class ShopTests
 		Assert.Null(game.Field<GameObject[]>("last_graph_bar_go")[50]);
 		float[] pct = game.Field<float[]>("graph_bar_pct");
 		Assert.Equal((Car(game).hp_map[3] + Car(game).hp_map[4]) / 22000f, pct[35], 4);
+		Assert.Equal((Car(game).hp_map[0] + Car(game).hp_map[1]) / 22000f, pct[5], 4);
 		game.Restart();
 		game.Play("frames 30\nkey D\nframes 5\nkey N\nframes 5\nkey E\nframes 5");
 		Assert.NotNull(game.Field<GameObject[]>("last_graph_bar_go")[50]);
