@@ -128,13 +128,19 @@ public class OnlineTests
 		{
 			Host.World = wa;
 			Host.Frame();
-			if (a.Field<float>("drag_start_wait") < 2) break;
+			if (a.Field<bool>("dr_both_at_start")) break; // A staged last and sent its clock
 			Host.World = wb;
 			Host.Frame();
 			Thread.Sleep(1);
 		}
 		Assert.Equal(2, b.Field<float>("drag_start_wait"));
-		for (int i = 0; i < 25; i++) { Host.Frame(); Thread.Sleep(20); }
+		Host.World = wa; // A plays on in step with the wall clock for half a second
+		var wall = System.Diagnostics.Stopwatch.StartNew();
+		for (int n = 0; n < 25 || n * 20 < wall.ElapsedMilliseconds; n++)
+		{
+			while (wall.ElapsedMilliseconds < n * 20) Thread.Sleep(1);
+			Host.Frame();
+		}
 		int[] green = { -1, -1 };
 		for (int f = 0; f < 300 && (green[0] < 0 || green[1] < 0); f++)
 		{
