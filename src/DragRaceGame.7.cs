@@ -339,6 +339,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener{
 				zoom_img.enabled = true;
 				racers [playerIndex].steering = false; //no device orientation with this view
 			}
+			if (cam_lock) PlayerPrefs.SetInt("cam_type", cam_type); // a view stepped to while locked is kept for the next start
 		} else {
 			cam_type = c;
 		}

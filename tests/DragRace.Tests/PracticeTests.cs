@@ -81,8 +81,8 @@ public class PracticeTests
 	{
 		Game game = new Game();
 		game.Play(ToLine);
-		for (int cam = game.Field<int>("cam_type"); cam < 3; cam++) game.Play("key E");
-		game.Play("key G\ndown K\nframes 50\nup K");
+		for (int cam = game.Field<int>("cam_type"); cam < 2; cam++) game.Play("key E");
+		game.Play("key G\nkey E\ndown K\nframes 50\nup K");
 		Assert.Equal(3, game.Field<int>("cam_type"));
 		Assert.Equal(34f, game.Field<float>("zoomOut"));
 		game.Play("down O\nframes 10\nup O");
