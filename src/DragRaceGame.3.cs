@@ -730,7 +730,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
     void DoRank() {
         System.Net.HttpWebRequest request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create("http://rank-server.example:7880/drt/svlt/GetRank");
         
-        string str = "pct=" + pct;
+        string str = "pct=" + pct.ToString(System.Globalization.CultureInfo.InvariantCulture);
         str = str + "&fbid=" + my_fb_id;
         str = str + "&level=" + level;
         str = str + "&write=10";
@@ -744,15 +744,16 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
         request.ContentType = "application/x-www-form-urlencoded";
         request.ContentLength = postData.Length;
 
-        using (var stream = request.GetRequestStream()) {
-            stream.Write(postData, 0, postData.Length);
-        }
-
         try {
+
+            using (var stream = request.GetRequestStream()) {
+                stream.Write(postData, 0, postData.Length);
+            }
 
             var response = (System.Net.HttpWebResponse)request.GetResponse();
 
             string response_st = new System.IO.StreamReader(response.GetResponseStream()).ReadToEnd();
+            response.Close();
 
             print("response -" + response_st);
 
@@ -786,11 +787,11 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                     
                     main_standings_fbid[i] = split_pct_level[0];
 
-                    int _pct2 = (int)(float.Parse(split_pct_level[2]) * 1000);
+                    int _pct2 = (int)(float.Parse(split_pct_level[2], System.Globalization.CultureInfo.InvariantCulture) * 1000);
                     
                     if(_pct2<1000) {
-                        int before_dec = (int)(float.Parse(split_pct_level[2]) * 100);
-                        int after_dec = ((int)(float.Parse(split_pct_level[2]) * 1000)) - (before_dec * 10);
+                        int before_dec = (int)(float.Parse(split_pct_level[2], System.Globalization.CultureInfo.InvariantCulture) * 100);
+                        int after_dec = ((int)(float.Parse(split_pct_level[2], System.Globalization.CultureInfo.InvariantCulture) * 1000)) - (before_dec * 10);
                         main_standings_pct[i] = before_dec + "." + after_dec + "%";
                     }else{
                         main_standings_pct[i] = "100%";

@@ -38,17 +38,18 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
             webreq.ContentType = "application/x-www-form-urlencoded";
             webreq.ContentLength = paramBytes.Length;
 
-            using (Stream stream = webreq.GetRequestStream())
-            {
-                stream.Write(paramBytes, 0, paramBytes.Length);
-            }
-
-            // GetResponse blocks the calling frame until the server answers. It sits outside the
-            // try, so a network failure here is not caught by the empty catch below.
-            HttpWebResponse webresp = (HttpWebResponse)webreq.GetResponse();
+            // GetResponse blocks the calling frame until the server answers. A network failure
+            // is caught by the empty catch below.
             try
             {
+                using (Stream stream = webreq.GetRequestStream())
+                {
+                    stream.Write(paramBytes, 0, paramBytes.Length);
+                }
+
+                HttpWebResponse webresp = (HttpWebResponse)webreq.GetResponse();
                 string result = new StreamReader(webresp.GetResponseStream()).ReadToEnd();
+                webresp.Close();
                 // Only the part before the first "<~>" is read. Inside it, "!" separates entries
                 // and "#" separates the fields fbid, level and win fraction.
                 string[] delim = { "<~>" };
@@ -63,11 +64,11 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                     // The win fraction becomes a percent with one decimal, truncated rather than
                     // rounded. For example, 0.4567 gives pct_int 456, pct1 45 and pct2 456-450=6,
                     // so the text is "45.6%". Any value of 1.0 or more shows as "100%".
-                    var pct_int = (int)(float.Parse(parts[2]) * 1000);
+                    var pct_int = (int)(float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture) * 1000);
                     if (pct_int < 1000)
                     {
-                        var pct1 = (int)(float.Parse(parts[2]) * 100);
-                        var pct2 = (int)(float.Parse(parts[2]) * 1000) - (pct1 * 10);
+                        var pct1 = (int)(float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture) * 100);
+                        var pct2 = (int)(float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture) * 1000) - (pct1 * 10);
                         main_standings_pct[i] = "" + pct1 + "." + pct2 + "%";
                     }
                     else
@@ -195,7 +196,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
             //fisher-yates shuffle the pairings.
             for (int i = n.Length - 1; i > 0; i--)
             {
-                int j = (int)(UnityEngine.Random.value * i);
+                int j = UnityEngine.Random.Range(0, i + 1);
                 int hold = n[i];
                 n[i] = n[j];
                 n[j] = hold;
@@ -319,7 +320,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 
 
 
-        lane1_race_over_img.texture = lane1_img.texture;
+        lane1_race_over_img.texture = playerIndex == 0 ? lane2_img.texture : lane1_img.texture;
         lane2_race_over_img.enabled = false;
         lane1_race_over_name.text = players[myIndex];
         lane2_race_over_name.enabled = false;
@@ -742,6 +743,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                 else
                 {
                     standings_x_loc = -195;
+                    standings_heading_rt.anchoredPosition = new Vector2(standings_x_loc, standings_heading_rt.anchoredPosition.y);
                     slide_rank = false;
                     slide_rank_in = false;
                 }
@@ -756,6 +758,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                 else
                 {
                     standings_x_loc = -657;
+                    standings_heading_rt.anchoredPosition = new Vector2(standings_x_loc, standings_heading_rt.anchoredPosition.y);
                     slide_rank = false;
                     slide_rank_in = true;
                 }
@@ -811,6 +814,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                 racers[playerIndex].nitrous_amount = 1;
                 PlayerPrefs.SetFloat("nitrous_amount", 1);
                 filling_nitrous = false;
+                pit_condition_amt[4] = 1;
                 pit_condition_gauge_needle[4].transform.rotation = Quaternion.Euler(new Vector3(0, 0, pit_condition_amt[4] * 180.0f));
             }
         }

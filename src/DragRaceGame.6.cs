@@ -368,7 +368,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
                 grass [i] [j] = Instantiate (Resources.Load (ground_m_string[venue_ground[venue]]), new Vector3 (
                                                  (track_piece_v.x + TRACK_PIECE_LENGTH * 2.088f) * multiplicator[j],
                                                  track_piece_v.y - 0.01f,
-                                                 track_piece_v.z), new Quaternion (0f, 90 * UnityEngine.Random.Range(0,4), 0f, 0f)) as GameObject;
+                                                 track_piece_v.z), Quaternion.Euler (0f, 90 * UnityEngine.Random.Range(0,4), 0f)) as GameObject;
                 grass [i] [j].isStatic = true;
                 grass [i] [j].transform.localScale = new Vector3 (3f, 1f, 1f);
                 grass_mr [i] [j] = grass [i] [j].GetComponentInChildren<MeshRenderer> ();

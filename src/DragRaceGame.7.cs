@@ -153,8 +153,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener{
 
 		PlayerMeshRenderer = start_line.GetComponentInChildren<MeshRenderer>();
 		PlayerMeshRenderer.sharedMaterial = new Material (Shader.Find ("Mobile/Bumped Specular"));
-		// Venue textures are indexed through venue_texture_type here, while updateStart indexes
-		// venue_t by venue directly.
+		// Venue textures are indexed through venue_texture_type, here and in updateStart.
 		PlayerMeshRenderer.material.mainTexture = venue_t[venue_texture_type[venue]];
 		PlayerMeshRenderer.material.SetTexture ("_BumpMap", venue_t_normal[venue_texture_type[venue]]);
 		PlayerMeshRenderer.reflectionProbeUsage = UnityEngine.Rendering.ReflectionProbeUsage.Off;
@@ -255,12 +254,12 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener{
 		// Assigning .material creates a new instance each time this is called, replacing the venue
 		// textures after the venue changes.
 		PlayerMeshRenderer.material = new Material (Shader.Find ("Mobile/Bumped Specular"));
-		PlayerMeshRenderer.material.mainTexture = venue_t[venue];
-		PlayerMeshRenderer.material.SetTexture ("_BumpMap", venue_t_normal[venue]);
+		PlayerMeshRenderer.material.mainTexture = venue_t[venue_texture_type[venue]];
+		PlayerMeshRenderer.material.SetTexture ("_BumpMap", venue_t_normal[venue_texture_type[venue]]);
 		PlayerMeshRenderer = building.GetComponentInChildren<MeshRenderer>();
 		PlayerMeshRenderer.material = new Material (Shader.Find ("Mobile/Bumped Specular"));
-		PlayerMeshRenderer.material.mainTexture = venue_t[venue];
-		PlayerMeshRenderer.material.SetTexture ("_BumpMap", venue_t_normal[venue]);
+		PlayerMeshRenderer.material.mainTexture = venue_t[venue_texture_type[venue]];
+		PlayerMeshRenderer.material.SetTexture ("_BumpMap", venue_t_normal[venue_texture_type[venue]]);
 	}
 	private void CreateShop(){
 		//create a background for the car to be displayed in

@@ -469,7 +469,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 			ResetSeason();
 			NewSeason();
 		}
-		if(Input.GetKeyUp(KeyCode.L)){ //Start Tournament
+		if(Input.GetKeyUp(KeyCode.L) && money >= AdjustMoneyAmtToLevel(season_tournament_fee[league][next_race])){ //Start Tournament, when the money covers the fee
 			CreateTournament();
 			money_add = true;
 			// The tournament fee is negated and then scaled, so the money counter goes down by the

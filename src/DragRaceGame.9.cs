@@ -205,8 +205,8 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
             {
 
                 // A value of -1 marks the part as not yet owned. Pressing this key for a part that
-                // is already owned does nothing.
-                if (menudrs.part_bought[shop_level][0] == -1)
+                // is already owned, or on the category list (shop_level -1), does nothing.
+                if (shop_level > -1 && menudrs.part_bought[shop_level][0] == -1)
                 {
                     if (money >= (PLib.p_cost_amt[shop_level][0]))
                     {
@@ -224,7 +224,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
             else if (Input.GetKeyUp(KeyCode.J))
             {
 
-                if (menudrs.part_bought[shop_level][1] == -1)
+                if (shop_level > -1 && menudrs.part_bought[shop_level][1] == -1)
                 {
                     if (money >= (PLib.p_cost_amt[shop_level][1]))
                     {
@@ -242,7 +242,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
             else if (Input.GetKeyUp(KeyCode.K))
             {
 
-                if (menudrs.part_bought[shop_level][2] == -1)
+                if (shop_level > -1 && menudrs.part_bought[shop_level][2] == -1)
                 {
                     if (money >= (PLib.p_cost_amt[shop_level][2]))
                     {
@@ -260,7 +260,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
             else if (Input.GetKeyUp(KeyCode.L))
             {
 
-                if (menudrs.part_bought[shop_level][3] == -1)
+                if (shop_level > -1 && menudrs.part_bought[shop_level][3] == -1)
                 {
                     if (money >= (PLib.p_cost_amt[shop_level][3]))
                     {
@@ -320,18 +320,24 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                 if (Input.GetKeyUp(KeyCode.U))
                 {
                     // The key tracks ownership per class, car and motor, with 0 meaning not owned.
-                    // The motor_type is written in both branches, so selecting a motor that is
-                    // already owned costs nothing and still equips it.
+                    // The motor_type is written on a buy the money covers and on an owned motor, so
+                    // selecting a motor that is already owned costs nothing and still equips it.
                     if (PlayerPrefs.GetInt("motor_bought[" + MyClass + "][" + MyDragsterIndex + "][" + 0 + "]", 0) == 0)
                     {
                         //buying
+                        if (money >= MLib.motor_cost[0])
+                        {
+                            money_add = true;
+                            money_to_add += -1 * (MLib.motor_cost[0]);
 
-                        money_add = true;
-                        money_to_add += -1 * (MLib.motor_cost[0]);
+                            PlayerPrefs.SetInt("motor_bought[" + MyClass + "][" + MyDragsterIndex + "][" + 0 + "]", 1);
 
-                        PlayerPrefs.SetInt("motor_bought[" + MyClass + "][" + MyDragsterIndex + "][" + 0 + "]", 1);
-
-                        PlayerPrefs.SetInt("motor_type[" + MyClass + "][" + MyDragsterIndex + "]", 0);
+                            PlayerPrefs.SetInt("motor_type[" + MyClass + "][" + MyDragsterIndex + "]", 0);
+                        }
+                        else
+                        {
+                            audio.PlayOneShot(click);
+                        }
                     }
                     else
                     {
@@ -350,12 +356,18 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                     if (PlayerPrefs.GetInt("motor_bought[" + MyClass + "][" + MyDragsterIndex + "][" + 1 + "]", 0) == 0)
                     {
                         //buying
+                        if (money >= MLib.motor_cost[1])
+                        {
+                            money_add = true;
+                            money_to_add += -1 * (MLib.motor_cost[1]);
 
-                        money_add = true;
-                        money_to_add += -1 * (MLib.motor_cost[1]);
-
-                        PlayerPrefs.SetInt("motor_bought[" + MyClass + "][" + MyDragsterIndex + "][" + 1 + "]", 1);
-                        PlayerPrefs.SetInt("motor_type[" + MyClass + "][" + MyDragsterIndex + "]", 1);
+                            PlayerPrefs.SetInt("motor_bought[" + MyClass + "][" + MyDragsterIndex + "][" + 1 + "]", 1);
+                            PlayerPrefs.SetInt("motor_type[" + MyClass + "][" + MyDragsterIndex + "]", 1);
+                        }
+                        else
+                        {
+                            audio.PlayOneShot(click);
+                        }
                     }
                     else
                     {
@@ -372,12 +384,18 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                     if (PlayerPrefs.GetInt("motor_bought[" + MyClass + "][" + MyDragsterIndex + "][" + 2 + "]", 0) == 0)
                     {
                         //buying
+                        if (money >= MLib.motor_cost[2])
+                        {
+                            money_add = true;
+                            money_to_add += -1 * (MLib.motor_cost[2]);
 
-                        money_add = true;
-                        money_to_add += -1 * (MLib.motor_cost[2]);
-
-                        PlayerPrefs.SetInt("motor_bought[" + MyClass + "][" + MyDragsterIndex + "][" + 2 + "]", 1);
-                        PlayerPrefs.SetInt("motor_type[" + MyClass + "][" + MyDragsterIndex + "]", 2);
+                            PlayerPrefs.SetInt("motor_bought[" + MyClass + "][" + MyDragsterIndex + "][" + 2 + "]", 1);
+                            PlayerPrefs.SetInt("motor_type[" + MyClass + "][" + MyDragsterIndex + "]", 2);
+                        }
+                        else
+                        {
+                            audio.PlayOneShot(click);
+                        }
                     }
                     else
                     {
@@ -394,12 +412,18 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                     if (PlayerPrefs.GetInt("motor_bought[" + MyClass + "][" + MyDragsterIndex + "][" + 3 + "]", 0) == 0)
                     {
                         //buying
+                        if (money >= MLib.motor_cost[3])
+                        {
+                            money_add = true;
+                            money_to_add += -1 * (MLib.motor_cost[3]);
 
-                        money_add = true;
-                        money_to_add += -1 * (MLib.motor_cost[3]);
-
-                        PlayerPrefs.SetInt("motor_bought[" + MyClass + "][" + MyDragsterIndex + "][" + 3 + "]", 1);
-                        PlayerPrefs.SetInt("motor_type[" + MyClass + "][" + MyDragsterIndex + "]", 3);
+                            PlayerPrefs.SetInt("motor_bought[" + MyClass + "][" + MyDragsterIndex + "][" + 3 + "]", 1);
+                            PlayerPrefs.SetInt("motor_type[" + MyClass + "][" + MyDragsterIndex + "]", 3);
+                        }
+                        else
+                        {
+                            audio.PlayOneShot(click);
+                        }
                     }
                     else
                     {
@@ -417,11 +441,11 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
             {
 
                 // change to tire type 0
-                if (Input.GetKeyUp(KeyCode.U))
+                if (Input.GetKeyUp(KeyCode.U) && money >= TLib.tire_cost[0])
                 {
                     // If the car already has this tire type and it is worn, the tire is restored
                     // to condition 1 instead of adding one to the stock. Both cases are charged
-                    // the same tire_cost.
+                    // the same tire_cost; a key the money does not cover does nothing.
                     if (menudrs.t_type == 0 && menudrs.tire_condition < 1)
                     {
                         PlayerPrefs.SetInt("tire_condition[" + MyClass + "][" + MyDragsterIndex + "]", 1);
@@ -443,7 +467,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                 }
 
                 // change to tire type 1
-                else if (Input.GetKeyUp(KeyCode.I))
+                else if (Input.GetKeyUp(KeyCode.I) && money >= TLib.tire_cost[1])
                 {
                     if (menudrs.t_type == 1 && menudrs.tire_condition < 1)
                     {
@@ -464,7 +488,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                 }
 
                 // change to tire type 2
-                else if (Input.GetKeyUp(KeyCode.O))
+                else if (Input.GetKeyUp(KeyCode.O) && money >= TLib.tire_cost[2])
                 {
                     if (menudrs.t_type == 2 && menudrs.tire_condition < 1)
                     {
