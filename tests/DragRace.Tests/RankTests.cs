@@ -98,6 +98,8 @@ public class RankTests
 
 		game = Play("3005:Eve", 20, 7, false);
 		Assert.Contains("driver_level: LVL: NOVICE", game.Screen());
+		game.Play("key B\nframes 30");
+		Assert.Equal(-195f, game.Field<float>("standings_x_loc"));
 		game.Play(Heat);
 		System.Threading.Thread.Sleep(500);
 		Assert.Equal(8, PlayerPrefs.GetInt("lost"));

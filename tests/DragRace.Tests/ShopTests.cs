@@ -43,6 +43,17 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void KeysBuyNoPartOnTheCategoryListNorAMotorOrTyreTheMoneyDoesNotCover()
+	{
+		Game game = InShop("int\tm\t200\n");
+		string screen = game.Play("key H\nframes 5\nkey N\nframes 5\nkey T\nframes 5\nkey I\nframes 20\nkey R\nframes 5\nkey U\nframes 20\nscreen");
+		Assert.Contains("money_text: $200", screen);
+		Assert.Equal(0, PlayerPrefs.GetInt("motor_bought[0][0][1]", 0));
+		Assert.Equal(0, game.Field<int[]>("tire_amount")[0]);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
 	public void RepairChargesItsPriceAndTheNextBuyChargesOnlyItsOwn()
 	{
 		Game game = InShop("float\tpart_condition[0][0][1]\t0.5\n");
