@@ -15,9 +15,9 @@ public class dr_collider : MonoBehaviour{
 
     void OnCollisionEnter(Collision col){
 
-        // Match is on the rigidbody's name, so a colliding object with no rigidbody fails here
-        // before any flag is set.
-        if (col.rigidbody.name.Contains("track") || col.rigidbody.name.Contains("guard")){
+        // Match is on the name of the object hit: its rigidbody's, or the collider's own when it has
+        // no rigidbody (a wall or the terrain).
+        if (col.gameObject.name.Contains("track") || col.gameObject.name.Contains("guard")){
             on_track = true;
         }else{
             on_track = false;
@@ -29,7 +29,7 @@ public class dr_collider : MonoBehaviour{
         col_pos = col.transform.position;
     }
     void OnCollisionStay(Collision col){
-        if (col.rigidbody.name.Contains("track") || col.rigidbody.name.Contains("guard")){
+        if (col.gameObject.name.Contains("track") || col.gameObject.name.Contains("guard")){
             on_track = true;
         }else{
             on_track = false;
@@ -48,14 +48,16 @@ public class dr_collider : MonoBehaviour{
     }
 
     void OnTriggerEnter(Collider col){
-        if (!col.GetComponent<Rigidbody>().name.Contains("wheel") 
-            && !col.GetComponent<Rigidbody>().name.Contains("motor") 
-            && !col.GetComponent<Rigidbody>().name.Contains("engine") 
-            && !col.GetComponent<Rigidbody>().name.Contains("track") 
-            && !col.GetComponent<Rigidbody>().name.Contains("terrain")
+        // Named as in the collisions: the attached rigidbody's object, else the collider's own.
+        string n = col.attachedRigidbody != null ? col.attachedRigidbody.name : col.name;
+        if (!n.Contains("wheel") 
+            && !n.Contains("motor") 
+            && !n.Contains("engine") 
+            && !n.Contains("track") 
+            && !n.Contains("terrain")
            ){
             // The name already excludes "track", so only "guard" sets on_track here.
-            if (col.GetComponent<Rigidbody>().name.Contains("track") || col.GetComponent<Rigidbody>().name.Contains("guard")){
+            if (n.Contains("track") || n.Contains("guard")){
                 on_track = true;
             }else{
                 on_track = false;

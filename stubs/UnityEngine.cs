@@ -416,6 +416,14 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool isTrigger { get; set; }
+        // As in Unity: the rigidbody on the collider's object or, failing that, on the nearest parent; else null.
+        public Rigidbody attachedRigidbody {
+            get {
+                for (Transform t = transform; t != null; t = t.parent)
+                    if (t.GetComponent<Rigidbody>() is Rigidbody rb) return rb;
+                return null;
+            }
+        }
     }
 
     public class BoxCollider : Collider
@@ -446,6 +454,8 @@ namespace UnityEngine
 
         public Rigidbody rigidbody { get; }
         public Transform transform { get; }
+        // As in Unity: the rigidbody's object, or the collider's own when it has no rigidbody.
+        public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : transform.gameObject;
     }
 
     // ---------------------------------------------------------------- particles (values only)

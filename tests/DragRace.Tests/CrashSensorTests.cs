@@ -29,6 +29,23 @@ public class CrashSensorTests
 	}
 
 	[Fact]
+	public void CollisionWithStaticColliderWithoutRigidbodyCrashesAndStayFollowsItsName()
+	{
+		Host.Reset();
+		GameObject car = new GameObject("car");
+		dr_collider sensor = car.AddComponent<dr_collider>();
+		Host.Collide(car, "OnCollisionEnter", new Collision(new GameObject("wall").AddComponent<BoxCollider>()));
+		Assert.True(sensor.crashed && sensor.hit_track && !sensor.on_track);
+
+		GameObject track = new GameObject("track");
+		track.transform.position = new Vector3(0f, 0f, 40f);
+		Host.Collide(car, "OnCollisionStay", new Collision(track.AddComponent<BoxCollider>()));
+		Assert.True(sensor.on_track);
+		Assert.Equal(40f, sensor.col_pos.z);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
 	public void TriggerFromOwnPartsOrTrackChangesNothing()
 	{
 		Host.Reset();
@@ -39,6 +56,20 @@ public class CrashSensorTests
 			GameObject go = Body(part);
 			Host.Collide(car, "OnTriggerEnter", go.AddComponent<BoxCollider>());
 		}
+		Host.Collide(car, "OnTriggerEnter", new GameObject("terrain").AddComponent<BoxCollider>());
 		Assert.False(sensor.crashed || sensor.on_track || sensor.hit_track);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void TriggerFromColliderWhoseRigidbodyIsOnItsParentCrashesByTheParentsName()
+	{
+		Host.Reset();
+		GameObject car = new GameObject("car");
+		dr_collider sensor = car.AddComponent<dr_collider>();
+		GameObject post = new GameObject("post");
+		post.transform.parent = Body("guard_rail").transform;
+		Host.Collide(car, "OnTriggerEnter", post.AddComponent<BoxCollider>());
+		Assert.True(sensor.crashed && sensor.on_track && sensor.hit_track);
 	}
 }
