@@ -619,6 +619,9 @@ public class DragsterController : MonoBehaviour {
 			DestroyImmediate(engine_bar);
 			DestroyImmediate(e_ba_rb);
 			DestroyImmediate(e_ba_mr);
+			DestroyImmediate(engine_ignition);
+			DestroyImmediate(e_ig_rb);
+			DestroyImmediate(e_ig_mr);
 			for(int i=0;i<wheel.Length;i++) {
 				for(int j=0;j<2;j++) {
 					DestroyImmediate(wheel[i][j]);
@@ -853,9 +856,9 @@ public class DragsterController : MonoBehaviour {
 		chute_mr[1].material.mainTexture=dragster_t;
 		
 		if(jet) {
-			engine=Instantiate(Resources.Load(MLib.motor_m_string[m_type]),new Vector3(DragsterObject.transform.position.x+DLib.motor_offset_jet[m_type].x,	DLib.motor_offset_jet[d_type].y,DragsterObject.transform.position.z+DLib.motor_offset_jet[d_type].z),Quaternion.Euler(0,0,0)) as GameObject;
+			engine=Instantiate(Resources.Load(MLib.motor_m_string[m_type]),new Vector3(DragsterObject.transform.position.x+DLib.motor_offset_jet[d_type].x,	DLib.motor_offset_jet[d_type].y,DragsterObject.transform.position.z+DLib.motor_offset_jet[d_type].z),Quaternion.Euler(0,0,0)) as GameObject;
 		} else {
-			engine=Instantiate(Resources.Load(MLib.motor_m_string[m_type]),new Vector3(DragsterObject.transform.position.x+DLib.motor_offset[m_type].x ,	DLib.motor_offset[d_type].y,DragsterObject.transform.position.z+DLib.motor_offset[d_type].z),Quaternion.Euler(DLib.motor_rotation[d_type])) as GameObject;
+			engine=Instantiate(Resources.Load(MLib.motor_m_string[m_type]),new Vector3(DragsterObject.transform.position.x+DLib.motor_offset[d_type].x ,	DLib.motor_offset[d_type].y,DragsterObject.transform.position.z+DLib.motor_offset[d_type].z),Quaternion.Euler(DLib.motor_rotation[d_type])) as GameObject;
 		}
 		engine.transform.localScale=DLib.motor_scale[d_type];
 		e_mr=engine.GetComponentInChildren<MeshRenderer>();
@@ -947,7 +950,7 @@ public class DragsterController : MonoBehaviour {
 							engineflame_ps_em[i][j]=engineflame_ps[i][j].emission;
 							engineflame_ps_em[i][j].enabled=true;
 							flame_emission_rate.constantMax=1f;
-							engineflame_ps_em[0][0].rate=flame_emission_rate;
+							engineflame_ps_em[i][j].rate=flame_emission_rate;
 							engineflame_ps_colm[i][j].enabled=true;
 							engineflame_ps_colm[i][j].color=smoke_minmax_gradient;
 							engineflame_ps_sm[i][j].enabled=true;
@@ -991,7 +994,7 @@ public class DragsterController : MonoBehaviour {
 							engineflame_ps_em[i][j]=engineflame_ps[i][j].emission;
 							engineflame_ps_em[i][j].enabled=true;
 							flame_emission_rate.constantMax=1f;
-							engineflame_ps_em[0][0].rate=flame_emission_rate;
+							engineflame_ps_em[i][j].rate=flame_emission_rate;
 							engineflame_ps_colm[i][j].enabled=true;
 							engineflame_ps_colm[i][j].color=smoke_minmax_gradient;
 							engineflame_ps_sm[i][j].enabled=true;
@@ -1494,11 +1497,11 @@ public class DragsterController : MonoBehaviour {
 		if(part_bought[PLib.GP_TRANS[0]][PLib.GP_TRANS[1]]==1) {
 			transmission_part_benefit=0.03f;
 		}
-		// The clutch and diff benefits are only ever set here, never cleared, so they persist
-		// across rebuilds.
+		clutch_part_benefit=0f;
 		if(part_bought[PLib.GP_CLUTCH[0]][PLib.GP_CLUTCH[1]]==1) {
 			clutch_part_benefit=0.03f;
 		}
+		diff_part_benefit=0f;
 		if(part_bought[PLib.GP_DIFF[0]][PLib.GP_DIFF[1]]==1) {
 			diff_part_benefit=5f;
 		}
@@ -2752,7 +2755,7 @@ public class DragsterController : MonoBehaviour {
 		}
 		if(!clutch && clutch_amt>0f) {
 			clutch_amt*=0.95f;
-			if(clutch_amt<0f) {
+			if(clutch_amt<0.01f) {
 				clutch_amt=0f;
 			}
 		}
@@ -2858,11 +2861,16 @@ public class DragsterController : MonoBehaviour {
 		damage_3=0;
 		doing_nitrous=false;
 		started=false;
+		if(crashed) {
+			DestroyImmediate(crash_ps_go);
+			DestroyImmediate(crash_ps);
+		}
 		crashed=false;
 		Collider.crashed=false;
 		run_crash=false;
 		chute_first=true;
 		chute_opened=false;
+		chute_scale=new Vector3(0.1f,0.1f,0.1f);
 		chute[0].SetActive(false);
 		chute[1].SetActive(false);
 		stopped_after_crash=false;
@@ -3066,7 +3074,7 @@ public class DragsterController : MonoBehaviour {
 				t_col.a=spark_a[next_spark];
 				spark_mr[next_spark].material.color=t_col;
 				spark_mr[next_spark].enabled=true;
-				spark_mr[next_spark].material.SetTextureOffset("_MainTex",new Vector2(1f/Random.Range(0,3),1f));
+				spark_mr[next_spark].material.SetTextureOffset("_MainTex",new Vector2(1f/Random.Range(1,3),1f));
 				spark_mr[next_spark].material.SetTextureScale("_MainTex",new Vector2(0.25f,1f));
 				next_spark++;
 				if(next_spark>=spark_pieces) {
@@ -3104,7 +3112,7 @@ public class DragsterController : MonoBehaviour {
 	/// and adds roll to the car.
 	/// </summary>
 	void updateFlame() {
-		engine.transform.rotation=Quaternion.Euler(0f,0f,engine.transform.rotation.z*0.8f);
+		engine.transform.rotation=Quaternion.Euler(0f,0f,Mathf.DeltaAngle(0f,engine.transform.rotation.eulerAngles.z)*0.8f);
 		for(int i=0;i<2;i++) {
 			for(int j=0;j<4;j++) {
 				flame_delay[i][j]-=Time.deltaTime;
