@@ -416,6 +416,14 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool isTrigger { get; set; }
+        // As in Unity: the rigidbody on the collider's object or, failing that, on the nearest parent; else null.
+        public Rigidbody attachedRigidbody {
+            get {
+                for (Transform t = transform; t != null; t = t.parent)
+                    if (t.GetComponent<Rigidbody>() is Rigidbody rb) return rb;
+                return null;
+            }
+        }
     }
 
     public class BoxCollider : Collider
@@ -446,6 +454,8 @@ namespace UnityEngine
 
         public Rigidbody rigidbody { get; }
         public Transform transform { get; }
+        // As in Unity: the rigidbody's object, or the collider's own when it has no rigidbody.
+        public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : transform.gameObject;
     }
 
     // ---------------------------------------------------------------- particles (values only)
@@ -753,6 +763,7 @@ namespace UnityEngine
         public static float Cos(float f) => (float)Math.Cos(f);
         public static float Atan(float f) => (float)Math.Atan(f);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
+        public static float DeltaAngle(float current, float target) { float d = ((target - current) % 360f + 360f) % 360f; return d > 180f ? d - 360f : d; }
     }
 
     public static class Random
