@@ -781,8 +781,9 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
     /// <summary>
     /// Picks a winner from hp multiplier and reaction. The weaker racer's chance is level ratio
     /// minus 0.5, or 0.25 when the racer amounts ratio is under 0.75. For example, levels 1.0 and
-    /// 0.8 give a 0.3 chance, so the stronger racer wins about 69% of the time. A level of 0
-    /// divides by zero.
+    /// 0.8 give a 0.3 chance, so the stronger racer wins about 70% of the time. Levels fall
+    /// below 0 with an hp multiplier under about 0.8; when the stronger level is not above 0 the
+    /// ratio is taken the other way round (-0.1 and -0.125 also give 0.3).
     /// </summary>
     public int FindCPUWinner(int t, int b){
         int winner = 0;
@@ -792,10 +793,10 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                 if(secondRacerAmount/firstRacerAmount < 0.75f){
                       dr_delta_pct = 0.25f;
                     } else {
-                      dr_delta_pct = (b_level/t_level) - 0.5f;
+                      dr_delta_pct = (t_level > 0 ? b_level/t_level : t_level/b_level) - 0.5f;
                     }
 
-                    if(Random.Range(0,100) > (dr_delta_pct*100)){
+                    if(Random.Range(0,100) < (dr_delta_pct*100)){
                         winner = b;
                     } else {
                         winner = t;
@@ -804,9 +805,9 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                     if(firstRacerAmount/secondRacerAmount < 0.75f){
                       dr_delta_pct = 0.25f;
                     } else {
-                      dr_delta_pct = (t_level/b_level) - 0.5f;
+                      dr_delta_pct = (b_level > 0 ? t_level/b_level : b_level/t_level) - 0.5f;
                     }
-                    if(Random.Range(0,100) > (dr_delta_pct*100)){
+                    if(Random.Range(0,100) < (dr_delta_pct*100)){
                         winner = t;
                     } else {
                         winner = b;

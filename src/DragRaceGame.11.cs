@@ -33,13 +33,13 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
                 }
                 race_points[1][i]+=race_points[0][i];
                 // Level progress builds only when my_fb_id is not the literal string "null". It
-                // adds every player's race points, not only the local player's.
-                if(!my_fb_id.Equals("null")) {
+                // adds only the local player's race points.
+                if(i == myIndex && !my_fb_id.Equals("null")) {
                     level_point_count += race_points[0][i];
+                    PlayerPrefs.SetInt("level_point_count",level_point_count);
                     if(level < 9) {
-                        // At most one level can be gained per player added, and level_point_count
-                        // is saved only when a level is gained. level_points must hold at least 10
-                        // entries, since level+1 reaches 9.
+                        // At most one level can be gained per race. level_points must hold at
+                        // least 10 entries, since level+1 reaches 9.
                         if(level_point_count > level_points[level + 1]) {
                             level++;
                             audio.PlayOneShot(levelup);

@@ -735,12 +735,12 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
             }
         }
     }
-    void onEnable() {
+    void OnEnable() {
         ChartboostSDK.Chartboost.didDisplayInterstitial += didDisplayInterstitial;
         ChartboostSDK.Chartboost.didDismissInterstitial += didDismissInterstitial;
 
     }
-    void onDisable() {
+    void OnDisable() {
         ChartboostSDK.Chartboost.didDisplayInterstitial -= didDisplayInterstitial;
         ChartboostSDK.Chartboost.didDismissInterstitial -= didDismissInterstitial;
     }

@@ -61,6 +61,7 @@ namespace UnityEngine
             if (Gone(obj) || obj is Transform) return;
             if (obj is GameObject go) Host.Kill(go);
             else if (obj is Component c) {
+                if (c is MonoBehaviour mb && mb.enabled) Host.Toggle(mb, false);
                 c.gameObject.components.Remove(c);
                 Host.Forget(c);
             } else obj.dead = true;
@@ -91,7 +92,10 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            bool was = activeInHierarchy;
+            if (!value && was) Host.ToggleTree(this, false);
             active = value;
+            if (value && !was && activeInHierarchy) Host.ToggleTree(this, true);
             if (value) Host.AwakeTree(this);
         }
 
@@ -174,7 +178,8 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        public bool enabled { get; set; } = true;
+        bool on = true;
+        public bool enabled { get => on; set { if (on == value) return; on = value; if (this is MonoBehaviour mb) Host.Toggle(mb, value); } }
         public bool isActiveAndEnabled => enabled && !dead && go.activeInHierarchy;
     }
 
@@ -1108,6 +1113,20 @@ namespace UnityEngine
         {
             mb.awoken = true;
             Send(mb, "Awake", null);
+            if (mb.isActiveAndEnabled) Send(mb, "OnEnable", null);
+        }
+
+        // OnEnable and OnDisable, as Unity sends them: to a woken behaviour on an active object when it turns on or off.
+        internal static void Toggle(MonoBehaviour mb, bool on)
+        {
+            if (mb.awoken && !mb.dead && mb.go.activeInHierarchy) Send(mb, on ? "OnEnable" : "OnDisable", null);
+        }
+
+        internal static void ToggleTree(GameObject go, bool on)
+        {
+            foreach (Component c in go.components.ToArray())
+                if (c is MonoBehaviour mb && mb.enabled) Toggle(mb, on);
+            foreach (Transform kid in go.transform.kids.ToArray()) if (kid.gameObject.active) ToggleTree(kid.gameObject, on);
         }
 
         internal static void AwakeTree(GameObject go)
@@ -1171,6 +1190,7 @@ namespace UnityEngine
 
         internal static void Kill(GameObject go)
         {
+            if (go.activeInHierarchy) ToggleTree(go, false);
             go.transform.up?.kids.Remove(go.transform);
             KillTree(go);
         }

@@ -77,6 +77,31 @@ public class SeasonTests
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// Drivers 0 and 2 strong, 4 and 6 middling (a level under 0), the others weak; the player, signed in, fouls the
+	// first heat and the rest of the tournament is simulated.
+	[Fact]
+	public void BracketTimerShowsSecondsComputerHeatsGoToTheStrongerAndTheLevelCountsOnlyThePlayersPoints()
+	{
+		Game game = Prepared("int next_race 1\n");
+		for (int i = 0; i < 7; i += 2) PlayerPrefs.SetFloat("pHP[" + i + "]", i < 4 ? 1.2f : 0.7f);
+		PlayerPrefs.SetString("my_fb_id", "4001");
+		game.Restart();
+		game.Play("frames 30\nkey E\nframes 5\ntap 0.5 0.25\nframes 30");
+		Assert.Contains("menubutton_top_left[0]: :09\n", game.Screen());
+		float[] hp = (float[])game.Field<float[]>("plr_hp_mult").Clone();
+		Heat(game, foul: true);
+		game.Play("key T\nframes 30");
+		int[][] tourn = game.Field<int[][]>("tourn");
+		for (int r = 1; r < 4; r++)
+			for (int b = 0; b < tourn[r].Length; b++)
+			{
+				int x = tourn[r - 1][2 * b], y = tourn[r - 1][2 * b + 1];
+				if (x != 7 && y != 7) Assert.Equal(System.Math.Max(hp[x], hp[y]), hp[tourn[r][b]]);
+			}
+		Assert.Equal(0, game.Field<int>("level_point_count"));
+		Assert.Empty(Host.Exceptions);
+	}
+
 	[Theory]
 	[InlineData("tap 0.5 0.4")]
 	[InlineData("key T")]
