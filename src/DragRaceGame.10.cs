@@ -399,10 +399,9 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                             //IF NOT FULL CAM
                                 if(cam_type == 0)
                                 {   
-                                    // y is compared with 0.25 in pixels, not as a fraction of the
-                                    // height, so almost any touch on the right 30% counts here.
+                                    // A touch on the right 30% above a quarter of the height zooms.
                                     // zoomOut scales from 0 at 25% of the height to 30 at the top.
-                                    if(CurrentTouch.position.x > (Screen.width*0.7f) && CurrentTouch.position.y > 0.25f)
+                                    if(CurrentTouch.position.x > (Screen.width*0.7f) && CurrentTouch.position.y > Screen.height*0.25f)
                                     {
                                         //zoom
                                         if(CurrentTouch.phase.Equals(TouchPhase.Ended)) { //PRESSED LETGO

@@ -148,8 +148,8 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
         else {
             SetStandingsLeaders(1);
         }
-        // Adds 300 for each race still to come. max_season_points is never reset here, so repeated
-        // calls keep growing it.
+        // Adds 300 for each race still to come, counted afresh on each call.
+        max_season_points = 0;
         for (int i = next_race; i < 9; i++) {
             max_season_points += 300;
         }

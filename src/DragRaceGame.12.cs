@@ -411,12 +411,11 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                                     {
                                         // Only one challenge can be pending acceptance at a time.
                                         // While one is pending, this button cancels it and resets
-                                        // the label on this row. The label on the slot that was
-                                        // actually being accepted is not reset here.
+                                        // the label on the slot that was being accepted.
                                         if (accepting_challenge == true)
                                         {
-                                            net_game_go[0].text = "RACE";
-                                            net_game_go_bg[0].text = "RACE";
+                                            net_game_go[accepting_challenge_number].text = "RACE";
+                                            net_game_go_bg[accepting_challenge_number].text = "RACE";
                                             accepting_challenge = false;
                                         }
                                         else
@@ -463,8 +462,8 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                                     {
                                         if (accepting_challenge == true)
                                         {
-                                            net_game_go[1].text = "RACE";
-                                            net_game_go_bg[1].text = "RACE";
+                                            net_game_go[accepting_challenge_number].text = "RACE";
+                                            net_game_go_bg[accepting_challenge_number].text = "RACE";
                                             accepting_challenge = false;
                                         }
                                         else
@@ -506,8 +505,8 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                                     {
                                         if (accepting_challenge == true)
                                         {
-                                            net_game_go[2].text = "RACE";
-                                            net_game_go_bg[2].text = "RACE";
+                                            net_game_go[accepting_challenge_number].text = "RACE";
+                                            net_game_go_bg[accepting_challenge_number].text = "RACE";
                                             accepting_challenge = false;
                                         }
                                         else

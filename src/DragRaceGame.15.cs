@@ -215,7 +215,7 @@ public partial class DragRaceGame : MonoBehaviour, Purch.IStoreListener {
 								// tire_temp so both launch with the same grip.
 								if (net_race && racers [opD_net_race].dr_at_line) {
 									playnet.send("STREAM<~>S<~>"+DateTime.Now.Millisecond+"<~>");
-								} else if (!practice) {
+								} else if (!practice && !net_race) {
 									racers [opponentIndex2].tire_temp = racers [playerIndex].tire_temp;
 								}
 								racers [i].dr_at_line = true;

@@ -340,6 +340,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 						practice_bonus = (int)(1500.0f - (racers[playerIndex].time * 100.0f));
 						if(practice_bonus < 1) {
 							do_practice_bonus = false;
+							lane1_race_over_et.text = "No bonus";
 						}
 						else {
 							lane1_race_over_et.text = "$"+practice_bonus;
@@ -396,7 +397,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 	
 					PlayerPrefs.SetInt("won", won);
 					PlayerPrefs.SetInt("lost", lost);
-					pct = (float)won / (float)(won + lost);
+					pct = won + lost > 0 ? (float)won / (float)(won + lost) : 0;
 					if (my_fb_id.Equals("null") == false) {
 						Worker worker = new Worker();
 						worker.worker_fb_id = my_fb_id;
@@ -539,7 +540,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 					
 					PlayerPrefs.SetInt("won", won);
 					PlayerPrefs.SetInt("lost", lost);
-					pct = (float)won / (float)(won + lost);
+					pct = won + lost > 0 ? (float)won / (float)(won + lost) : 0;
 					if (my_fb_id.Equals("null") == false) {
 						Worker worker = new Worker();
 						worker.worker_fb_id = my_fb_id;
