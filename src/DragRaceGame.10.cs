@@ -399,10 +399,9 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                             //IF NOT FULL CAM
                                 if(cam_type == 0)
                                 {   
-                                    // y is compared with 0.25 in pixels, not as a fraction of the
-                                    // height, so almost any touch on the right 30% counts here.
+                                    // A touch on the right 30% above a quarter of the height zooms.
                                     // zoomOut scales from 0 at 25% of the height to 30 at the top.
-                                    if(CurrentTouch.position.x > (Screen.width*0.7f) && CurrentTouch.position.y > 0.25f)
+                                    if(CurrentTouch.position.x > (Screen.width*0.7f) && CurrentTouch.position.y > Screen.height*0.25f)
                                     {
                                         //zoom
                                         if(CurrentTouch.phase.Equals(TouchPhase.Ended)) { //PRESSED LETGO
@@ -781,8 +780,9 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
     /// <summary>
     /// Picks a winner from hp multiplier and reaction. The weaker racer's chance is level ratio
     /// minus 0.5, or 0.25 when the racer amounts ratio is under 0.75. For example, levels 1.0 and
-    /// 0.8 give a 0.3 chance, so the stronger racer wins about 69% of the time. A level of 0
-    /// divides by zero.
+    /// 0.8 give a 0.3 chance, so the stronger racer wins about 70% of the time. Levels fall
+    /// below 0 with an hp multiplier under about 0.8; when the stronger level is not above 0 the
+    /// ratio is taken the other way round (-0.1 and -0.125 also give 0.3).
     /// </summary>
     public int FindCPUWinner(int t, int b){
         int winner = 0;
@@ -792,10 +792,10 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                 if(secondRacerAmount/firstRacerAmount < 0.75f){
                       dr_delta_pct = 0.25f;
                     } else {
-                      dr_delta_pct = (b_level/t_level) - 0.5f;
+                      dr_delta_pct = (t_level > 0 ? b_level/t_level : t_level/b_level) - 0.5f;
                     }
 
-                    if(Random.Range(0,100) > (dr_delta_pct*100)){
+                    if(Random.Range(0,100) < (dr_delta_pct*100)){
                         winner = b;
                     } else {
                         winner = t;
@@ -804,9 +804,9 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                     if(firstRacerAmount/secondRacerAmount < 0.75f){
                       dr_delta_pct = 0.25f;
                     } else {
-                      dr_delta_pct = (t_level/b_level) - 0.5f;
+                      dr_delta_pct = (b_level > 0 ? t_level/b_level : b_level/t_level) - 0.5f;
                     }
-                    if(Random.Range(0,100) > (dr_delta_pct*100)){
+                    if(Random.Range(0,100) < (dr_delta_pct*100)){
                         winner = t;
                     } else {
                         winner = b;
