@@ -27,14 +27,14 @@ public class RankTests
 		return p;
 	}
 
-	/// <summary>Starts the game as user (null: a cancelled login) with won and lost saved, the rank hosts pointed at the service (or at a closed port).</summary>
-	static Game Play(string user, int won, int lost, bool up = true)
+	/// <summary>Starts the game as user (null: a cancelled login) with won, lost and level points saved, the rank hosts pointed at the service (or at a closed port).</summary>
+	static Game Play(string user, int won, int lost, bool up = true, int points = 0)
 	{
 		Environment.SetEnvironmentVariable("DRAGRACE_FB_USER", user);
 		Environment.SetEnvironmentVariable("DRAGRACE_FB_USERS", data + ".users");
 		WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + (up ? port : FreePort()));
 		string prefs = Path.GetTempFileName();
-		File.WriteAllText(prefs, "int\twon\t" + won + "\nint\tlost\t" + lost + "\n");
+		File.WriteAllText(prefs, "int\twon\t" + won + "\nint\tlost\t" + lost + "\nint\tlevel_point_count\t" + points + "\n");
 		Game game = new Game(prefs);
 		game.Play("frames 30\ntap 0.75 0.8\nframes 5");
 		return game;
@@ -109,15 +109,16 @@ public class RankTests
 	[Fact]
 	public void TournamentPointsRaiseTheLevelOnlyWhenSignedIn()
 	{
-		string two = Heat + "\nframes 60\nkey Y\nframes 30\nkey Y\nframes 30\nkey Y\nframes 30\nkey Y\nframes 30\n";
+		string two = Heat.Replace("wait 3", "wait 6").Replace("wait 10", "wait 25") + "\nframes 60\nkey Y\nframes 30\nkey Y\nframes 30\nkey Y\nframes 30\nkey Y\nframes 30\n";
 		two += two.Replace("key E\nframes 10\n", "");
-		Game game = Play(null, 0, 0);
+		// Only the player's own points count: a lost heat's 50 take 1451 past the 1500 threshold.
+		Game game = Play(null, 0, 0, points: 1451);
 		game.Play(two);
 		Assert.Equal(0, game.Field<int>("level"));
-		game = Play("3006:Fay", 0, 0);
+		game = Play("3006:Fay", 0, 0, points: 1451);
 		game.Play(two);
 		Assert.Contains("driver_level: LVL: BEGNNR", game.Screen());
 		Assert.Equal(1, PlayerPrefs.GetInt("level"));
-		Assert.True(PlayerPrefs.GetInt("level_point_count") > 1500);
+		Assert.Equal(1451 + game.Field<int[][]>("race_points")[1][game.Field<int>("myIndex")], PlayerPrefs.GetInt("level_point_count"));
 	}
 }

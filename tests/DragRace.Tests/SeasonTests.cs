@@ -31,7 +31,7 @@ public class SeasonTests
 	}
 
 	[Fact]
-	public void SeasonScreenResetsScalesFeesRefusesTheTapWithoutMoneyAndShowsStandings()
+	public void SeasonScreenResetsScalesFeesRefusesTheTapAndKeyWithoutMoneyAndShowsStandings()
 	{
 		Game game = Prepared("int next_race 1\nint my_race_record[0] 50\nint m 300\n");
 		game.Play("frames 30\nkey E\nframes 5");
@@ -42,7 +42,7 @@ public class SeasonTests
 		Assert.Contains("season_tournament_points[0]: next", screen);
 		Assert.Contains("competition_text: SKILL: MEDIUM", screen);
 		Assert.Contains("season_tourn_fee: FEE:$400", screen);
-		game.Play("tap 0.5 0.25\nframes 30");
+		game.Play("tap 0.5 0.25\nframes 5\nkey L\nframes 30");
 		Assert.Contains("canvases: bg_ui season_ui", game.Screen());
 		Assert.Contains("money_text: $300", game.Screen());
 		game.Play("key U\nframes 5");
