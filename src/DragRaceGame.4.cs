@@ -219,7 +219,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                     my_tournament_position = i;
                     // The player's first-round bracket is the slot index halved. Slots 4 and 5
                     // both give bracket 2.
-                    my_last_bracket = (int)(i / 2);
+                    my_last_bracket = i / 2;
 
                     // An odd slot puts the player in car 0 and the opponent in car 1. An even slot
                     // is the reverse.
@@ -409,7 +409,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
         // The wager is taken when the race starts. A wager of 300 queues -300 for the money
         // counter in Update.
         money_add = true;
-        money_to_add += (int)(-1 * net_final_wager);
+        money_to_add += -1 * net_final_wager;
         ChangeState(state, GAME_PLAY);
     }
 
