@@ -781,9 +781,9 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 
             for(int i=0; i<split_standing.Length; i++) {
                 try {
-                    string[] split_stanging_pound = new string[]{ "#" };
+                    string[] split_standing_pound = new string[]{ "#" };
                 
-                    string[] split_pct_level = split_standing[i].Split(split_stanging_pound, StringSplitOptions.None);
+                    string[] split_pct_level = split_standing[i].Split(split_standing_pound, StringSplitOptions.None);
                     
                     main_standings_fbid[i] = split_pct_level[0];
 
