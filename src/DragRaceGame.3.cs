@@ -776,8 +776,8 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                 driver_rank.text = "RANK: " + stuff[1] + " " + plus_pct;
             }
 
-            string[] split_colon = new string[]{ "!" };
-            string[] split_standing = stuff[0].Split(split_colon, StringSplitOptions.None);
+            string[] split_exclamation = new string[]{ "!" };
+            string[] split_standing = stuff[0].Split(split_exclamation, StringSplitOptions.None);
 
             for(int i=0; i<split_standing.Length; i++) {
                 try {
