@@ -757,7 +757,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 
             print("response -" + response_st);
 
-            string[] stuff = response_st.Split(split_string, StringSplitOptions.None);
+            string[] response_parts = response_st.Split(split_string, StringSplitOptions.None);
 
             string plus_pct = string.Empty;
 
@@ -772,12 +772,12 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
             }
 
             if(!my_fb_id.Equals("null")) {
-                driver_rank_bg.text = "RANK: " + stuff[1] + " " + plus_pct;
-                driver_rank.text = "RANK: " + stuff[1] + " " + plus_pct;
+                driver_rank_bg.text = "RANK: " + response_parts[1] + " " + plus_pct;
+                driver_rank.text = "RANK: " + response_parts[1] + " " + plus_pct;
             }
 
             string[] split_exclamation = new string[]{ "!" };
-            string[] split_standing = stuff[0].Split(split_exclamation, StringSplitOptions.None);
+            string[] split_standing = response_parts[0].Split(split_exclamation, StringSplitOptions.None);
 
             for(int i=0; i<split_standing.Length; i++) {
                 try {
