@@ -187,7 +187,7 @@ public partial class DragRaceGame : MonoBehaviour , IStoreListener
 
 	private Vector3 track_piece_v = new Vector3(0 , 0 , TRACK_START_Z);
 	private int grandstand_z = 10;
-	private float track_piece_last = -15f;
+	private float track_piece_last = TRACK_PIECE_LAST_START;
 	private float car_pos_z_boundary = 12f;
 	/// <summary>
 	/// Mirrors x for the two lanes: entry 0 keeps the sign and entry 1 flips it.
