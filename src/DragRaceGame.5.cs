@@ -66,7 +66,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
 			}
 		}
 
-        bool net_game_dbg = false;
+        bool net_game_feed_skip = false;
         try
         {
             net_in = net.read();
@@ -92,7 +92,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
                         {
                             if (int.Parse(net_game_feed[10]) == net_game_rx_net_id[i])
                             {
-                                net_game_dbg = true;
+                                net_game_feed_skip = true;
                                 net_game_offer_timer[i] = 6;
                                 break;
                             }
@@ -100,9 +100,9 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
                         if (int.Parse(net_game_feed[4]) > money)
                         {
                             challenge_autodeny_list.Add(int.Parse(net_game_feed[10]));
-                            net_game_dbg = true;
+                            net_game_feed_skip = true;
                         }
-                        if (!net_game_dbg)
+                        if (!net_game_feed_skip)
                         {
                             for (int i = 0; i < 3; i++)
                             {
