@@ -13,10 +13,10 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener{
 		// Overrun pieces start 10 units past the finish line (QUARTER_MILE + START_LINE) and are
 		// laid end to end, each TRACK_PIECE_LENGTH further along z; the z set in overrun_pos above
 		// is always overwritten.
-		float overrun_from_202 = QUARTER_MILE + START_LINE + 10;
+		float overrun_z = QUARTER_MILE + START_LINE + 10;
 		for (int i = 0; i < overrun_track_piece.Length; i++) {
-			overrun_pos.z = overrun_from_202;
-			overrun_from_202 += TRACK_PIECE_LENGTH;
+			overrun_pos.z = overrun_z;
+			overrun_z += TRACK_PIECE_LENGTH;
 			//create new object and add collider, material, etc
 			overrun_track_piece[i] = Instantiate (Resources.Load("track"), overrun_pos, Quaternion.Euler (0, 0, 0)) as GameObject;
 			overrun_track_piece[i].isStatic = true;
