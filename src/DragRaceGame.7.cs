@@ -75,8 +75,8 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener{
 		for (int i = 0; i < scene_objects.Length; i++) {
 			// Range(1, 3) with ints returns 1 or 2, so width is between 1.2 and 4.4, and x and z
 			// always get the same value.
-			float x_y = UnityEngine.Random.Range(1, 3) * (1.2f + UnityEngine.Random.value);
-			Vector3 scale = new Vector3 (x_y, UnityEngine.Random.Range (1, 3) * (1.0f + UnityEngine.Random.value), x_y);
+			float x_z_scale = UnityEngine.Random.Range(1, 3) * (1.2f + UnityEngine.Random.value);
+			Vector3 scale = new Vector3 (x_z_scale, UnityEngine.Random.Range (1, 3) * (1.0f + UnityEngine.Random.value), x_z_scale);
 			// x starts in -25..24; anything inside the -14..14 band around the track is pushed out
 			// by a further 15..79 units, e.g. 10 becomes somewhere in 25..89. A value of exactly 0
 			// goes to the negative side.
