@@ -15,7 +15,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 					if(cam_start.y > 0){
 						// Converts cam_start_angle from degrees to radians (pi / 180), then swings
 						// the start offset around the start line on a circle of cam_start_radius.
-						float cam_start_rad = 0.017453292f * cam_start_angle;
+						float cam_start_rad = Mathf.Deg2Rad * cam_start_angle;
 						cam_start.x = Mathf.Sin(cam_start_rad) * cam_start_radius;
 						cam_start.z = Mathf.Cos(cam_start_rad) * cam_start_radius;
 						// Each frame the angle, radius and height each move by one steps-th of
