@@ -152,9 +152,9 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 			ChangeState(1000,GAME_PIT);
 		}
 		if(Input.GetKey(KeyCode.Q)) racers[playerIndex].steered = (float)-.4;
-		if(Input.GetKeyUp(KeyCode.Q)) racers[playerIndex].steered = (float)0;
+		if(Input.GetKeyUp(KeyCode.Q)) racers[playerIndex].steered = 0;
 		if(Input.GetKey(KeyCode.W)) racers[playerIndex].steered = (float).4;
-		if(Input.GetKeyUp(KeyCode.W)) racers[playerIndex].steered = (float)0;
+		if(Input.GetKeyUp(KeyCode.W)) racers[playerIndex].steered = 0;
 		// A single press of L shuts the car to idle. The stop sound plays only once per run
 		// (played_doppler). Non-jet cars also reset their start and pop state, which jets keep.
 		if(Input.GetKeyDown(KeyCode.L) && racers[playerIndex].control_enabled){
