@@ -427,7 +427,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
                 grandstand_rb [i] [j].isKinematic = true;
                 grandstand_mr [i] [j] = grandstand [i] [j].GetComponentInChildren<MeshRenderer> ();
                 grandstand_mr [i] [j].material = new Material (Shader.Find ("Mobile/Bumped Specular"));
-                grandstand_mr [i] [j].material.mainTexture = (Texture)venue_t [venue_texture_type[venue]];
+                grandstand_mr [i] [j].material.mainTexture = venue_t [venue_texture_type[venue]];
                 grandstand_mr [i] [j].material.SetTexture ("_BumpMap", venue_t_normal [venue_texture_type[venue]]);
                 grandstand_mr [i] [j].shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
                 grandstand_mr [i] [j].receiveShadows = false;
