@@ -750,7 +750,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
         int hp_map_index = 0;
         int temp_hp = 0;
         float temp_step = 0f;
-        float sm_val;
+        float hp_rise;
 
         for (int i = 0; i < (100); i++)
         {
@@ -763,21 +763,21 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
             {
                 // In the first group the step is the rise to hp_map[1], so bars 0 to 9 climb from
                 // hp_map[0] by tenths of that rise, as in the other groups.
-                sm_val = menudrs.hp_map[1] - menudrs.hp_map[0];
+                hp_rise = menudrs.hp_map[1] - menudrs.hp_map[0];
             }
             else if (hp_map_index < 10)
             {
                 // Each bar inside group k adds a fraction of the rise to the next entry. For
                 // example, with hp_map[3] = 400 and hp_map[4] = 500, bar 35 gets 400 + 100 * 5/10
                 // = 450.
-                sm_val = (menudrs.hp_map[hp_map_index + 1] - menudrs.hp_map[hp_map_index]);
+                hp_rise = (menudrs.hp_map[hp_map_index + 1] - menudrs.hp_map[hp_map_index]);
             }
             else
             {
-                sm_val = 0f;
+                hp_rise = 0f;
             }
 
-            temp_step = sm_val * ((float)(i - (hp_map_index * 10)) / 10f);
+            temp_step = hp_rise * ((float)(i - (hp_map_index * 10)) / 10f);
 
             // Heights are scaled against a fixed 11000, so 450 becomes about 0.041 of the chart
             // height. Values above 11000 give a fraction above 1.
