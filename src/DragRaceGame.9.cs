@@ -787,7 +787,6 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
             // Each bar is 0.7 of the screen width divided over 100 bars. On a screen 1000 pixels
             // wide that is 7 pixels.
             float bottom = Screen.width * 0.7f / 100;
-            float top = 0;
             float w = 0;
             float z = 0;
 
