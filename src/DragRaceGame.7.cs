@@ -13,10 +13,10 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener{
 		// Overrun pieces start 10 units past the finish line (QUARTER_MILE + START_LINE) and are
 		// laid end to end, each TRACK_PIECE_LENGTH further along z; the z set in overrun_pos above
 		// is always overwritten.
-		float overrun_from_202 = QUARTER_MILE + START_LINE + 10;
+		float overrun_z = QUARTER_MILE + START_LINE + 10;
 		for (int i = 0; i < overrun_track_piece.Length; i++) {
-			overrun_pos.z = overrun_from_202;
-			overrun_from_202 += TRACK_PIECE_LENGTH;
+			overrun_pos.z = overrun_z;
+			overrun_z += TRACK_PIECE_LENGTH;
 			//create new object and add collider, material, etc
 			overrun_track_piece[i] = Instantiate (Resources.Load("track"), overrun_pos, Quaternion.Euler (0, 0, 0)) as GameObject;
 			overrun_track_piece[i].isStatic = true;
@@ -75,8 +75,8 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener{
 		for (int i = 0; i < scene_objects.Length; i++) {
 			// Range(1, 3) with ints returns 1 or 2, so width is between 1.2 and 4.4, and x and z
 			// always get the same value.
-			float x_y = UnityEngine.Random.Range(1, 3) * (1.2f + UnityEngine.Random.value);
-			Vector3 scale = new Vector3 (x_y, UnityEngine.Random.Range (1, 3) * (1.0f + UnityEngine.Random.value), x_y);
+			float x_z_scale = UnityEngine.Random.Range(1, 3) * (1.2f + UnityEngine.Random.value);
+			Vector3 scale = new Vector3 (x_z_scale, UnityEngine.Random.Range (1, 3) * (1.0f + UnityEngine.Random.value), x_z_scale);
 			// x starts in -25..24; anything inside the -14..14 band around the track is pushed out
 			// by a further 15..79 units, e.g. 10 becomes somewhere in 25..89. A value of exactly 0
 			// goes to the negative side.
