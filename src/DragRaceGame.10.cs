@@ -79,10 +79,10 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                                 // A stored spare set of the current tire type is used before money
                                 // is charged. The count is keyed by tire type, so spares are
                                 // shared across all cars.
-                                int temp12 = PlayerPrefs.GetInt("tire_amount[" + racers[playerIndex].t_type + "]", 0);
-                                if(temp12 > 0){
-                                    temp12--;
-                                    PlayerPrefs.SetInt("tire_amount[" + racers[playerIndex].t_type + "]", temp12);
+                                int tire_sets_left = PlayerPrefs.GetInt("tire_amount[" + racers[playerIndex].t_type + "]", 0);
+                                if(tire_sets_left > 0){
+                                    tire_sets_left--;
+                                    PlayerPrefs.SetInt("tire_amount[" + racers[playerIndex].t_type + "]", tire_sets_left);
                                     racers[playerIndex].tire_condition = 1.0f;
                                     PlayerPrefs.SetInt("tire_condition[" + racers[playerIndex].DragsterClass + "][" + racers[playerIndex].DragsterIndex + "]", 1);
 
@@ -123,10 +123,10 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                         } else if(practice){
                             show_repair = false;
                             if(racers[playerIndex].tires_failed){
-                                int temp12 = PlayerPrefs.GetInt("tire_amount[" + racers[playerIndex].t_type + "]", 0);
-                                if(temp12 > 0){
-                                    temp12--;
-                                    PlayerPrefs.SetInt("tire_amount[" + racers[playerIndex].t_type + "]", temp12);
+                                int tire_sets_left = PlayerPrefs.GetInt("tire_amount[" + racers[playerIndex].t_type + "]", 0);
+                                if(tire_sets_left > 0){
+                                    tire_sets_left--;
+                                    PlayerPrefs.SetInt("tire_amount[" + racers[playerIndex].t_type + "]", tire_sets_left);
                                     racers[playerIndex].tire_condition = 1.0f;
                                     PlayerPrefs.SetInt("tire_condition[" + racers[playerIndex].DragsterClass + "][" + racers[playerIndex].DragsterIndex + "]", 1);
 
@@ -873,10 +873,10 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
     /// <summary>Pays a tournament car's repair: a spare or bought tyre set, or the fixed parts; closes the repair screen.</summary>
     private void PayRepair(){
         if(racers[playerIndex].tires_failed){
-            int temp12 = PlayerPrefs.GetInt("tire_amount[" + racers[playerIndex].t_type + "]", 0);
-            if(temp12 > 0){
-                temp12--;
-                PlayerPrefs.SetInt("tire_amount[" + racers[playerIndex].t_type + "]", temp12);
+            int tire_sets_left = PlayerPrefs.GetInt("tire_amount[" + racers[playerIndex].t_type + "]", 0);
+            if(tire_sets_left > 0){
+                tire_sets_left--;
+                PlayerPrefs.SetInt("tire_amount[" + racers[playerIndex].t_type + "]", tire_sets_left);
                 racers[playerIndex].tire_condition = 1.0f;
                 PlayerPrefs.SetInt("tire_condition[" + racers[playerIndex].DragsterClass + "][" + racers[playerIndex].DragsterIndex + "]", 1);
 
