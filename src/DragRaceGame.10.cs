@@ -583,7 +583,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
             bracket_time = 10;
         }
         show_bracket = true;
-        bool bool_temp = false;
+        bool opponent_in_next_slot = false;
         if(round < 4){
               count_bracket_time = true;
 
@@ -615,7 +615,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                                 } 
                                 // my_last_bracket is the slot in the next round, so b/2. An odd b
                                 // means the opponent is already placed at b-1. An even b leaves
-                                // bool_temp set, so the next simulated slot sets my_opponent.
+                                // opponent_in_next_slot set, so the next simulated slot sets my_opponent.
                                 my_last_bracket = b/2;
                                 tourn[round-1][b] = myIndex;
                                 race_points[0][my_opponent] = round_points[round-2];
@@ -624,7 +624,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                                       opD_to_set_in_goToRace = 1;
                                       my_opponent = tourn[round-1][b-1];
                                     } else {
-                                      bool_temp = true;
+                                      opponent_in_next_slot = true;
                                       myD_to_set_in_goToRace = 1;
                                       opD_to_set_in_goToRace = 0;
                                     }
@@ -647,8 +647,8 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                                                 }
 
                                 race_points[0][tourn[round-2][1+b*2]] += temp_pt;
-                                if(bool_temp){                                         
-                                    bool_temp = false;
+                                if(opponent_in_next_slot){                                         
+                                    opponent_in_next_slot = false;
                                     my_opponent = tourn[round-1][b];                 
                                                                         
                                 }
@@ -664,8 +664,8 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                                                 }
 
                                 race_points[0][tourn[round-2][0+b*2]] += temp_pt;
-                                if(bool_temp){                                           
-                                    bool_temp = false;
+                                if(opponent_in_next_slot){                                           
+                                    opponent_in_next_slot = false;
                                     my_opponent = tourn[round-1][b];                  
                                                                         
                                 }
@@ -673,7 +673,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
                         }
               }
 
-                        bool_temp = false;
+                        opponent_in_next_slot = false;
 
                         // The new round of the bracket is saved per slot so that it survives a
                         // reload.
