@@ -211,11 +211,11 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
     void SetPayout() {
         payout_img.texture = Resources.Load("Texture/Players/" + player_img_string [myIndex]) as Texture;
         // Picks a random end-of-tournament line for the round the player reached.
-        int rando = UnityEngine.Random.Range(0,tourn_end_string [my_best_round].Length);
+        int line_index = UnityEngine.Random.Range(0,tourn_end_string [my_best_round].Length);
         payout_name.text = "won $" + win_amt;
         payout_name_bg.text = "won $" + win_amt;
-        payout_amt.text = ""+tourn_end_string[my_best_round][rando];
-        payout_amt_bg.text = ""+tourn_end_string [my_best_round][rando];
+        payout_amt.text = ""+tourn_end_string[my_best_round][line_index];
+        payout_amt_bg.text = ""+tourn_end_string [my_best_round][line_index];
     }
     void SetSeasonInfo() {
 		// Setting this to 0 means the earliest trophy animation is tracked again from the start.
