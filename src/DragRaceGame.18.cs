@@ -198,15 +198,15 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 		}
 		else {
 			int seconds = (int)racers[playerIndex].best_et;
-			int thousands = (int)((racers[playerIndex].best_et - (float)(seconds)) * 1000);
-			if(thousands < 10) {
-				substring = "00"+thousands;
+			int thousandths = (int)((racers[playerIndex].best_et - (float)(seconds)) * 1000);
+			if(thousandths < 10) {
+				substring = "00"+thousandths;
 			}
-			else if(thousands < 100) {
-				substring = "0"+thousands;
+			else if(thousandths < 100) {
+				substring = "0"+thousandths;
 			}
 			else {
-				substring = ""+thousands;
+				substring = ""+thousandths;
 			}
 			best_et_bg.enabled = true;
 			best_et.enabled = true;
