@@ -27,7 +27,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 		did_a_level_up = false;
 		triggered_slide_result = false;
 		slide_results = false;
-		results_scroll_x = -165.0f;
+		results_scroll_x = results_scroll_x_loc;
 		race_over_rt.anchoredPosition = new Vector2(results_scroll_x, race_over_rt.anchoredPosition.y);
 		results_scroll_target = results_scroll_target_loc;
 		results_scroll_x = results_scroll_x_loc;
