@@ -86,7 +86,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
       case 1:
         // The tire warning turns red only when coming from the season screen with the chosen
         // racer's tires below 20% condition. From any other screen the color is reset to white.
-        if (c == 2){
+        if (c == GAME_SEASON){
           if (racers[myD_to_set_in_goToRace].tire_condition < 0.2f){
             menubutton_text[0].color  = Color.red;
           }
@@ -113,7 +113,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
             // An interstitial shows only on a move from screen 1, once the counter has passed 1.
             // The counter is reset to 0 when the ad shows. Entries from other screens only add to
             // the counter.
-            if (c == 1 && go_show_int_ad > 1){
+            if (c == GAME_BRACKET && go_show_int_ad > 1){
               go_show_int_ad = 0;
               // This handler is added each time an ad shows. If the callback does not remove it,
               // it would run once for every ad shown so far.
