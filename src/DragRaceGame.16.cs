@@ -330,13 +330,13 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 						this.tree_light_on = this.christmas_tree_light;
 						// At light 2 the AI reaction countdown starts from its stored per-opponent
 						// value, so its launch is timed from the last amber, not from green.
-						if ((int)this.tree_light_on == 2 && !this.start_opD_reaction_timer) {
+						if (this.tree_light_on == 2 && !this.start_opD_reaction_timer) {
 							this.start_opD_reaction_timer = true;
-							this.opd_reaction_time=(float)this.plr_reaction[this.my_opponent];
+							this.opd_reaction_time=this.plr_reaction[this.my_opponent];
 						}
 						// Light 3 starts the player's reaction timer and the race clock, and
 						// allows the opponent clutch drop.
-						if ((int)this.tree_light_on == 3) {
+						if (this.tree_light_on == 3) {
 							if (!this.start_reaction_timer) {
 								this.start_reaction_timer = true;
 								this.reaction_timer = 0f;
@@ -382,16 +382,16 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 								this.tree_bulb_big_mr [1] [1] [i].material.SetTextureOffset ("_MainTex", new Vector2 (0.5f, this.tree_y_textureOffset [i]));
 								this.tree_overlay_light [i].enabled = false;
 							}
-							this.tree_bulb_big_mr [0] [0] [(int)this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [(int)this.tree_light_on]));
-							this.tree_bulb_big_mr [0] [1] [(int)this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [(int)this.tree_light_on]));
-							this.tree_bulb_big_mr [1] [0] [(int)this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [(int)this.tree_light_on]));
-							this.tree_bulb_big_mr [1] [1] [(int)this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [(int)this.tree_light_on]));
-							this.tree_overlay_light [(int)this.tree_light_on].enabled = true;
+							this.tree_bulb_big_mr [0] [0] [this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [this.tree_light_on]));
+							this.tree_bulb_big_mr [0] [1] [this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [this.tree_light_on]));
+							this.tree_bulb_big_mr [1] [0] [this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [this.tree_light_on]));
+							this.tree_bulb_big_mr [1] [1] [this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [this.tree_light_on]));
+							this.tree_overlay_light [this.tree_light_on].enabled = true;
 						}
 						// tree_light must hold at least 5 entries. Only the current index is
 						// enabled, and only on [0][0].
 						for (int i = 0; i < 5; ++i) {
-							if (i == (int)this.tree_light_on) {
+							if (i == this.tree_light_on) {
 								this.tree_light [0] [0] [i].enabled = true;
 							} else {
 								this.tree_light [0] [0] [i].enabled = false;
@@ -414,13 +414,13 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 				// 11 for both racers.
 				if (racers [playerIndex].foulStart) {
 					this.tree_light_on = 4;
-					this.tree_bulb_big_mr [this.racers [this.opponentIndex2].lane] [0] [(int)this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [(int)this.tree_light_on]));
-					this.tree_bulb_big_mr [this.racers [this.opponentIndex2].lane] [1] [(int)this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [(int)this.tree_light_on]));
+					this.tree_bulb_big_mr [this.racers [this.opponentIndex2].lane] [0] [this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [this.tree_light_on]));
+					this.tree_bulb_big_mr [this.racers [this.opponentIndex2].lane] [1] [this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [this.tree_light_on]));
 					this.tree_overlay_red [this.racers [this.opponentIndex2].lane].enabled = true;
 				} else {
 					this.tree_light_on = 4;
-					this.tree_bulb_big_mr [this.racers [this.playerIndex].lane] [0] [(int)this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [(int)this.tree_light_on]));
-					this.tree_bulb_big_mr [this.racers [this.playerIndex].lane] [1] [(int)this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [(int)this.tree_light_on]));
+					this.tree_bulb_big_mr [this.racers [this.playerIndex].lane] [0] [this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [this.tree_light_on]));
+					this.tree_bulb_big_mr [this.racers [this.playerIndex].lane] [1] [this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [this.tree_light_on]));
 					this.tree_overlay_red [this.racers [this.opponentIndex2].lane].enabled = true;
 				}
 				drag_done = true;
