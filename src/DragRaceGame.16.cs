@@ -450,7 +450,7 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 					}
 					if (i == 0) {
 						this.lane2_rt_bg_text.text = "RT:" + this.rt_sec + "." + this.substring;
-						this.lane2_rt_text.text = (string)("RT:" + this.rt_sec + ".") + this.substring;
+						this.lane2_rt_text.text = "RT:" + this.rt_sec + "." + this.substring;
 						// Under 0.5s leaves the rating blank, and 1.0s or more leaves the earlier
 						// STAGING or WAITING text.
 						if ((double)this.reaction_timer < 0.5) {
@@ -468,7 +468,7 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 						}
 					} else {
 						this.lane1_rt_bg_text.text = "RT:" + this.rt_sec + "." + this.substring;
-						this.lane1_rt_text.text = (string)("RT:" + this.rt_sec + ".") + this.substring;
+						this.lane1_rt_text.text = "RT:" + this.rt_sec + "." + this.substring;
 						// The lane1 chain has no else after the 0.5 check, so under 0.5 the text
 						// is overwritten with "RT WOW!".
 						if ((double)this.reaction_timer < 0.5) {
@@ -503,12 +503,12 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 				this.substring = (int)this.rt_sub + string.Empty;
 			}
 			if (!this.rt_set [0] && !this.racers [0].foulStart) {
-				this.lane2_rt_bg_text.text = (string)(this.rt_sec + ".") + this.substring;
-				this.lane2_rt_text.text = (string)(this.rt_sec + ".") + this.substring;
+				this.lane2_rt_bg_text.text = this.rt_sec + "." + this.substring;
+				this.lane2_rt_text.text = this.rt_sec + "." + this.substring;
 			}
 			if (!this.rt_set [1] && !this.racers [0].foulStart) {
-				this.lane1_rt_bg_text.text = (string)(this.rt_sec + ".") + this.substring;
-				this.lane1_rt_text.text = (string)(this.rt_sec + ".") + this.substring;
+				this.lane1_rt_bg_text.text = this.rt_sec + "." + this.substring;
+				this.lane1_rt_text.text = this.rt_sec + "." + this.substring;
 			}
 			if (this.rt_set [0] && this.rt_set [1]) {
 				this.start_reaction_timer = false;
@@ -530,15 +530,15 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 				this.substring = (int)this.sub + string.Empty;
 			}
 			if (!this.racers [0].crossed_finish && !this.racers [0].crashed && !this.racers [0].foulStart) {
-				this.lane2_et_text.text = (string)(this.sec + ".") + this.substring;
-				this.lane2_et_bg_text.text = (string)(this.sec + ".") + this.substring;
+				this.lane2_et_text.text = this.sec + "." + this.substring;
+				this.lane2_et_bg_text.text = this.sec + "." + this.substring;
 			} else if (this.racers [0].crashed) {
 				this.lane2_et_text.text = "DNF";
 				this.lane2_et_bg_text.text = "DNF";
 			}
 			if (!this.racers [1].crossed_finish && !this.racers [1].crashed && !this.racers [1].foulStart) {
-				this.lane1_et_text.text = (string)(this.sec + ".") + this.substring;
-				this.lane1_et_bg_text.text = (string)(this.sec + ".") + this.substring;
+				this.lane1_et_text.text = this.sec + "." + this.substring;
+				this.lane1_et_bg_text.text = this.sec + "." + this.substring;
 			} else if (this.racers [1].crashed) {
 				this.lane1_et_text.text = "DNF";
 				this.lane1_et_bg_text.text = "DNF";
