@@ -38,7 +38,7 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 						}
 						// Rear wheel reached the line while still in burnout: burnout ends early
 						// and the car is steered back onto the line.
-						if (this.racers [i].wheel [1] [0].transform.position.z >= (float)START_LINE) {
+						if (this.racers [i].wheel [1] [0].transform.position.z >= START_LINE) {
 							if (!this.racers [i].burnout_done) { //MOVED TO LINE TOO EARLY***************************************
 								// The stop sound and 0.5s afo wait are armed once per race for the
 								// local player, guarded by burn_out_touched_up.
@@ -63,7 +63,7 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 							// they reverse only if past the line.
 							if (this.racers [i].jet) {
 								this.racers [i].movement_radius = 0f;
-								if (this.racers [i].wheel [1] [0].transform.position.z > (float)START_LINE) { // moved too far**********************************
+								if (this.racers [i].wheel [1] [0].transform.position.z > START_LINE) { // moved too far**********************************
 									this.racers [i].moving_to_line = true;
 									this.racers [i].gas = true;
 									this.racers [i].clutch = true;
@@ -84,14 +84,14 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 								}
 								// ThrottlePosition -30 drives back toward the line and +30 drives
 								// forward. Neither branch runs at exactly START_LINE.
-								if (this.racers [i].wheel [1] [0].transform.position.z > (float)START_LINE) { // moved too far**********************************
+								if (this.racers [i].wheel [1] [0].transform.position.z > START_LINE) { // moved too far**********************************
 									
 									this.racers [i].gas = true;
 									this.racers [i].clutch = true;
 									this.racers [i].clutch_amt = 1f;
 									this.racers [i].accel_amt = 0.25f;
 									this.racers [i].ThrottlePosition = -30f;
-								} else if (this.racers [i].wheel [1] [0].transform.position.z < (float)START_LINE) { // is too far from line********************************
+								} else if (this.racers [i].wheel [1] [0].transform.position.z < START_LINE) { // is too far from line********************************
 									this.racers [i].gas = true;
 									this.racers [i].clutch = true;
 									this.racers [i].clutch_amt = 1f;
@@ -126,7 +126,7 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 							// stopped, then the staging move begins.
 							if (this.racers [i].Velocity.z < 0.001f) {
 								this.racers [i].moving_to_line = true;
-								if (this.racers [i].wheel [1] [0].transform.position.z > (float)START_LINE) { // moved too far**********************************
+								if (this.racers [i].wheel [1] [0].transform.position.z > START_LINE) { // moved too far**********************************
 									
 									this.racers [i].gas = true;
 									this.racers [i].clutch = true;
@@ -134,7 +134,7 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 									this.racers [i].accel_amt = 0.25f;
 									this.racers [i].ThrottlePosition = -30f;
 									this.racers [i].moving_to_line_in_front = true;
-								} else if (this.racers [i].wheel [1] [0].transform.position.z < (float)START_LINE) { // is too far from line********************************
+								} else if (this.racers [i].wheel [1] [0].transform.position.z < START_LINE) { // is too far from line********************************
 									this.racers [i].gas = true;
 									this.racers [i].clutch = true;
 									this.racers [i].clutch_amt = 1f;
@@ -148,7 +148,7 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 						}
 					} else if (!this.racers [i].dr_at_line) {
 						//moving to line*****************************************************
-						if (this.racers [i].wheel [1] [0].transform.position.z > (float)START_LINE) {
+						if (this.racers [i].wheel [1] [0].transform.position.z > START_LINE) {
 							if(this.racers[i].wheel[1][0].transform.position.z-START_LINE<5f){
 								if(this.racers[i].movement_radius>-0.03f){
 									this.racers[i].movement_radius*=0.93f;
@@ -167,8 +167,8 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 								this.racers [i].accel_amt = 0.25f;
 								this.racers [i].ThrottlePosition = -30f;
 							}
-						} else if (this.racers [i].wheel [1] [0].transform.position.z < (float)START_LINE) {
-							if((float)START_LINE-this.racers[i].wheel[1][0].transform.position.z<5f){
+						} else if (this.racers [i].wheel [1] [0].transform.position.z < START_LINE) {
+							if(START_LINE-this.racers[i].wheel[1][0].transform.position.z<5f){
 								if(this.racers[i].movement_radius>0.03f){
 									this.racers[i].movement_radius*=0.93f;
 								}else{
@@ -188,8 +188,8 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 							}
 						}
 						//at line****************************************************************
-						if (this.racers [i].wheel [1] [0].transform.position.z > (float)START_LINE - FOUL_RADIUS){
-							if (this.racers [i].wheel [1] [0].transform.position.z < (float)START_LINE + FOUL_RADIUS) {
+						if (this.racers [i].wheel [1] [0].transform.position.z > START_LINE - FOUL_RADIUS){
+							if (this.racers [i].wheel [1] [0].transform.position.z < START_LINE + FOUL_RADIUS) {
 								this.racers [i].releasePedals ();
 								this.racers [i].enablePedals (10);
 								if (i == this.playerIndex) {
@@ -228,7 +228,7 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 		} else if (!this.drag_started) {
 			//FOUL START FALSE START*************************************************************************************
 			if((pro_tree&&racers[playerIndex].ReactionTime<.4)||(!pro_tree&&racers[playerIndex].ReactionTime<.5)){
-				if (this.racers [0].wheel [1] [0].transform.position.z > (float)START_LINE + FOUL_RADIUS*2) {
+				if (this.racers [0].wheel [1] [0].transform.position.z > START_LINE + FOUL_RADIUS*2) {
 					// In practice and online only the local racer's own lane can foul. Offline
 					// both lanes are checked.
 					if ((this.practice && this.playerIndex == 0) || (this.net_race && this.playerIndex == 0) || (!this.net_race && !this.practice)) {
@@ -272,7 +272,7 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 						rt_set [0] = true;
 					}
 				}
-				if (this.racers [1].wheel [1] [0].transform.position.z > (float)START_LINE + FOUL_RADIUS*2) {
+				if (this.racers [1].wheel [1] [0].transform.position.z > START_LINE + FOUL_RADIUS*2) {
 					if ((this.practice && this.playerIndex == 1) || (this.net_race && this.playerIndex == 1) || (!this.practice && !this.net_race)) {
 						this.racers [1].foulStart = true;
 						this.show_foul_start [0] = true;
@@ -435,7 +435,7 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 			for (int i = 0; i < 2; i++) {
 				// RT is latched when a clean rear wheel passes START_LINE + FOUL_RADIUS +
 				// WHEEL_WIDTH. rt_set keeps it to one latch per lane.
-				if (this.racers [i].wheel [1] [0].transform.position.z > (float)START_LINE + FOUL_RADIUS + WHEEL_WIDTH && !this.racers [i].foulStart && !rt_set [i]) {
+				if (this.racers [i].wheel [1] [0].transform.position.z > START_LINE + FOUL_RADIUS + WHEEL_WIDTH && !this.racers [i].foulStart && !rt_set [i]) {
 					this.rt_set [i] = true;
 					this.rt_sec = (float)(int)this.reaction_timer;
 					// Milliseconds are zero-padded to three digits. 1.042s gives rt_sec 1 and
@@ -547,7 +547,7 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 		// Once the player is 10 units past the line every tree light and overlay is turned off
 		// once. Before that, small bulb 0 lights near START_LINE - FOUL_RADIUS and bulb 1 near
 		// START_LINE + FOUL_RADIUS, each within ±WHEEL_WIDTH, and both stay lit after staging.
-		if (this.racers [this.playerIndex].pos.z > (float)(START_LINE + 10)) {
+		if (this.racers [this.playerIndex].pos.z > START_LINE + 10) {
 			if (this.tree_lights_out) {
 				this.tree_lights_out = false;
 				this.tree_overlay.enabled = false;
@@ -565,15 +565,15 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 			}
 		} else {
 			for (int i = 0; i < 2; i++) {
-				if (this.racers [i].pos.z < (float)START_LINE + 5f) {
-					if ((this.racers [i].wheel [1] [0].transform.position.z > (float)START_LINE - FOUL_RADIUS - WHEEL_WIDTH && this.racers [i].wheel [1] [0].transform.position.z < (float)START_LINE - FOUL_RADIUS + WHEEL_WIDTH) || this.racers [i].dr_at_line) {
+				if (this.racers [i].pos.z < START_LINE + 5f) {
+					if ((this.racers [i].wheel [1] [0].transform.position.z > START_LINE - FOUL_RADIUS - WHEEL_WIDTH && this.racers [i].wheel [1] [0].transform.position.z < START_LINE - FOUL_RADIUS + WHEEL_WIDTH) || this.racers [i].dr_at_line) {
 						this.tree_bulb_small_mr [i] [0] [0].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, 0f));
 						this.tree_bulb_small_mr [i] [1] [0].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, 0f));
 					} else {
 						this.tree_bulb_small_mr [i] [0] [0].material.SetTextureOffset ("_MainTex", new Vector2 (0.5f, 0f));
 						this.tree_bulb_small_mr [i] [1] [0].material.SetTextureOffset ("_MainTex", new Vector2 (0.5f, 0f));
 					}
-					if ((this.racers [i].wheel [1] [0].transform.position.z > (float)START_LINE + FOUL_RADIUS - WHEEL_WIDTH && this.racers [i].wheel [1] [0].transform.position.z < (float)START_LINE + FOUL_RADIUS + WHEEL_WIDTH) || this.racers [i].dr_at_line) {
+					if ((this.racers [i].wheel [1] [0].transform.position.z > START_LINE + FOUL_RADIUS - WHEEL_WIDTH && this.racers [i].wheel [1] [0].transform.position.z < START_LINE + FOUL_RADIUS + WHEEL_WIDTH) || this.racers [i].dr_at_line) {
 						this.tree_bulb_small_mr [i] [0] [1].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, 0f));
 						this.tree_bulb_small_mr [i] [1] [1].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, 0f));
 					} else {
