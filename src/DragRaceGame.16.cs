@@ -315,12 +315,12 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 			// foul.
 			if ((!this.practice && !this.racers [this.playerIndex].foulStart && !this.racers [this.opponentIndex2].foulStart) || (this.practice && !this.racers [this.playerIndex].foulStart)) {
 				this.drag_start_wait -= Time.deltaTime;
-				if ((double)this.drag_start_wait <= 0.0) {
+				if (this.drag_start_wait <= 0.0) {
 					// Each light stays on 0.4s on the pro tree and 0.5s otherwise. Index 3 starts
 					// the race, so normal trees reach green about 1.5s after drag_start_wait runs
 					// out.
 					this.christmas_tree_counter -= Time.deltaTime;
-					if ((double)this.christmas_tree_counter < 0.0) {
+					if (this.christmas_tree_counter < 0.0) {
 						if(pro_tree){
 							christmas_tree_counter=0.4f;
 						}else{
@@ -441,9 +441,9 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 					// Milliseconds are zero-padded to three digits. 1.042s gives rt_sec 1 and
 					// rt_sub 42, shown as "1.042".
 					this.rt_sub = (float)(int)(((double)this.reaction_timer - (double)this.rt_sec) * 1000.0);
-					if ((double)this.rt_sub < 10.0) {
+					if (this.rt_sub < 10.0) {
 						this.substring = "00" + (int)this.rt_sub;
-					} else if ((double)this.rt_sub < 100.0) {
+					} else if (this.rt_sub < 100.0) {
 						this.substring = "0" + (int)this.rt_sub;
 					} else {
 						this.substring = (int)this.rt_sub + string.Empty;
@@ -453,16 +453,16 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 						this.lane2_rt_text.text = "RT:" + this.rt_sec + "." + this.substring;
 						// Under 0.5s leaves the rating blank, and 1.0s or more leaves the earlier
 						// STAGING or WAITING text.
-						if ((double)this.reaction_timer < 0.5) {
+						if (this.reaction_timer < 0.5) {
 							this.lane2_speed_bg_text.text = string.Empty;
 							this.lane2_speed_text.text = string.Empty;
-						} else if ((double)this.reaction_timer < 0.6) {
+						} else if (this.reaction_timer < 0.6) {
 							this.lane2_speed_bg_text.text = "RT WOW!";
 							this.lane2_speed_text.text = "RT WOW!";
-						} else if ((double)this.reaction_timer < 0.75) {
+						} else if (this.reaction_timer < 0.75) {
 							this.lane2_speed_bg_text.text = "GREAT RT";
 							this.lane2_speed_text.text = "GREAT RT";
-						} else if ((double)this.reaction_timer < 1.0) {
+						} else if (this.reaction_timer < 1.0) {
 							this.lane2_speed_bg_text.text = "GOOD RT";
 							this.lane2_speed_text.text = "GOOD RT";
 						}
@@ -471,17 +471,17 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 						this.lane1_rt_text.text = "RT:" + this.rt_sec + "." + this.substring;
 						// The lane1 chain has no else after the 0.5 check, so under 0.5 the text
 						// is overwritten with "RT WOW!".
-						if ((double)this.reaction_timer < 0.5) {
+						if (this.reaction_timer < 0.5) {
 							this.lane1_speed_bg_text.text = string.Empty;
 							this.lane1_speed_text.text = string.Empty;
 						}
-						if ((double)this.reaction_timer < 0.6) {
+						if (this.reaction_timer < 0.6) {
 							this.lane1_speed_bg_text.text = "RT WOW!";
 							this.lane1_speed_text.text = "RT WOW!";
-						} else if ((double)this.reaction_timer < 0.75) {
+						} else if (this.reaction_timer < 0.75) {
 							this.lane1_speed_bg_text.text = "GREAT RT";
 							this.lane1_speed_text.text = "GREAT RT";
-						} else if ((double)this.reaction_timer < 1.0) {
+						} else if (this.reaction_timer < 1.0) {
 							this.lane1_speed_bg_text.text = "GOOD RT";
 							this.lane1_speed_text.text = "GOOD RT";
 						}
@@ -495,9 +495,9 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 			this.reaction_timer += Time.deltaTime;
 			this.rt_sec = (float)(int)this.reaction_timer;
 			this.rt_sub = (float)(int)(((double)this.reaction_timer - (double)this.rt_sec) * 1000.0);
-			if ((double)this.rt_sub < 10.0) {
+			if (this.rt_sub < 10.0) {
 				this.substring = "00" + (int)this.rt_sub;
-			} else if ((double)this.rt_sub < 100.0) {
+			} else if (this.rt_sub < 100.0) {
 				this.substring = "0" + (int)this.rt_sub;
 			} else {
 				this.substring = (int)this.rt_sub + string.Empty;
@@ -522,9 +522,9 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 			this.time += Time.deltaTime;
 			this.sec = (float)(int)this.time;
 			this.sub = (float)(int)(((double)this.time - (double)this.sec) * 1000.0);
-			if ((double)this.sub < 10.0) {
+			if (this.sub < 10.0) {
 				this.substring = "00" + (int)this.sub;
-			} else if ((double)this.sub < 100.0) {
+			} else if (this.sub < 100.0) {
 				this.substring = "0" + (int)this.sub;
 			} else {
 				this.substring = (int)this.sub + string.Empty;
