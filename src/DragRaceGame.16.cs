@@ -437,10 +437,10 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 				// WHEEL_WIDTH. rt_set keeps it to one latch per lane.
 				if (this.racers [i].wheel [1] [0].transform.position.z > START_LINE + FOUL_RADIUS + WHEEL_WIDTH && !this.racers [i].foulStart && !rt_set [i]) {
 					this.rt_set [i] = true;
-					this.rt_sec = (float)(int)this.reaction_timer;
+					this.rt_sec = (int)this.reaction_timer;
 					// Milliseconds are zero-padded to three digits. 1.042s gives rt_sec 1 and
 					// rt_sub 42, shown as "1.042".
-					this.rt_sub = (float)(int)(((double)this.reaction_timer - (double)this.rt_sec) * 1000.0);
+					this.rt_sub = (int)(((double)this.reaction_timer - (double)this.rt_sec) * 1000.0);
 					if (this.rt_sub < 10.0) {
 						this.substring = "00" + (int)this.rt_sub;
 					} else if (this.rt_sub < 100.0) {
@@ -493,8 +493,8 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 		// racers[0].foulStart for lane1 as well.
 		if (this.start_reaction_timer) {
 			this.reaction_timer += Time.deltaTime;
-			this.rt_sec = (float)(int)this.reaction_timer;
-			this.rt_sub = (float)(int)(((double)this.reaction_timer - (double)this.rt_sec) * 1000.0);
+			this.rt_sec = (int)this.reaction_timer;
+			this.rt_sub = (int)(((double)this.reaction_timer - (double)this.rt_sec) * 1000.0);
 			if (this.rt_sub < 10.0) {
 				this.substring = "00" + (int)this.rt_sub;
 			} else if (this.rt_sub < 100.0) {
@@ -520,8 +520,8 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 			
 		} else if (this.drag_started) {
 			this.time += Time.deltaTime;
-			this.sec = (float)(int)this.time;
-			this.sub = (float)(int)(((double)this.time - (double)this.sec) * 1000.0);
+			this.sec = (int)this.time;
+			this.sub = (int)(((double)this.time - (double)this.sec) * 1000.0);
 			if (this.sub < 10.0) {
 				this.substring = "00" + (int)this.sub;
 			} else if (this.sub < 100.0) {
