@@ -38,7 +38,7 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 						}
 						// Rear wheel reached the line while still in burnout: burnout ends early
 						// and the car is steered back onto the line.
-						if (this.racers [i].wheel [1] [0].transform.position.z >= (float)START_LINE) {
+						if (this.racers [i].wheel [1] [0].transform.position.z >= START_LINE) {
 							if (!this.racers [i].burnout_done) { //MOVED TO LINE TOO EARLY***************************************
 								// The stop sound and 0.5s afo wait are armed once per race for the
 								// local player, guarded by burn_out_touched_up.
@@ -63,7 +63,7 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 							// they reverse only if past the line.
 							if (this.racers [i].jet) {
 								this.racers [i].movement_radius = 0f;
-								if (this.racers [i].wheel [1] [0].transform.position.z > (float)START_LINE) { // moved too far**********************************
+								if (this.racers [i].wheel [1] [0].transform.position.z > START_LINE) { // moved too far**********************************
 									this.racers [i].moving_to_line = true;
 									this.racers [i].gas = true;
 									this.racers [i].clutch = true;
@@ -84,14 +84,14 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 								}
 								// ThrottlePosition -30 drives back toward the line and +30 drives
 								// forward. Neither branch runs at exactly START_LINE.
-								if (this.racers [i].wheel [1] [0].transform.position.z > (float)START_LINE) { // moved too far**********************************
+								if (this.racers [i].wheel [1] [0].transform.position.z > START_LINE) { // moved too far**********************************
 									
 									this.racers [i].gas = true;
 									this.racers [i].clutch = true;
 									this.racers [i].clutch_amt = 1f;
 									this.racers [i].accel_amt = 0.25f;
 									this.racers [i].ThrottlePosition = -30f;
-								} else if (this.racers [i].wheel [1] [0].transform.position.z < (float)START_LINE) { // is too far from line********************************
+								} else if (this.racers [i].wheel [1] [0].transform.position.z < START_LINE) { // is too far from line********************************
 									this.racers [i].gas = true;
 									this.racers [i].clutch = true;
 									this.racers [i].clutch_amt = 1f;
@@ -126,7 +126,7 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 							// stopped, then the staging move begins.
 							if (this.racers [i].Velocity.z < 0.001f) {
 								this.racers [i].moving_to_line = true;
-								if (this.racers [i].wheel [1] [0].transform.position.z > (float)START_LINE) { // moved too far**********************************
+								if (this.racers [i].wheel [1] [0].transform.position.z > START_LINE) { // moved too far**********************************
 									
 									this.racers [i].gas = true;
 									this.racers [i].clutch = true;
@@ -134,7 +134,7 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 									this.racers [i].accel_amt = 0.25f;
 									this.racers [i].ThrottlePosition = -30f;
 									this.racers [i].moving_to_line_in_front = true;
-								} else if (this.racers [i].wheel [1] [0].transform.position.z < (float)START_LINE) { // is too far from line********************************
+								} else if (this.racers [i].wheel [1] [0].transform.position.z < START_LINE) { // is too far from line********************************
 									this.racers [i].gas = true;
 									this.racers [i].clutch = true;
 									this.racers [i].clutch_amt = 1f;
@@ -148,7 +148,7 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 						}
 					} else if (!this.racers [i].dr_at_line) {
 						//moving to line*****************************************************
-						if (this.racers [i].wheel [1] [0].transform.position.z > (float)START_LINE) {
+						if (this.racers [i].wheel [1] [0].transform.position.z > START_LINE) {
 							if(this.racers[i].wheel[1][0].transform.position.z-START_LINE<5f){
 								if(this.racers[i].movement_radius>-0.03f){
 									this.racers[i].movement_radius*=0.93f;
@@ -167,8 +167,8 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 								this.racers [i].accel_amt = 0.25f;
 								this.racers [i].ThrottlePosition = -30f;
 							}
-						} else if (this.racers [i].wheel [1] [0].transform.position.z < (float)START_LINE) {
-							if((float)START_LINE-this.racers[i].wheel[1][0].transform.position.z<5f){
+						} else if (this.racers [i].wheel [1] [0].transform.position.z < START_LINE) {
+							if(START_LINE-this.racers[i].wheel[1][0].transform.position.z<5f){
 								if(this.racers[i].movement_radius>0.03f){
 									this.racers[i].movement_radius*=0.93f;
 								}else{
@@ -188,8 +188,8 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 							}
 						}
 						//at line****************************************************************
-						if (this.racers [i].wheel [1] [0].transform.position.z > (float)START_LINE - FOUL_RADIUS){
-							if (this.racers [i].wheel [1] [0].transform.position.z < (float)START_LINE + FOUL_RADIUS) {
+						if (this.racers [i].wheel [1] [0].transform.position.z > START_LINE - FOUL_RADIUS){
+							if (this.racers [i].wheel [1] [0].transform.position.z < START_LINE + FOUL_RADIUS) {
 								this.racers [i].releasePedals ();
 								this.racers [i].enablePedals (10);
 								if (i == this.playerIndex) {
@@ -228,7 +228,7 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 		} else if (!this.drag_started) {
 			//FOUL START FALSE START*************************************************************************************
 			if((pro_tree&&racers[playerIndex].ReactionTime<.4)||(!pro_tree&&racers[playerIndex].ReactionTime<.5)){
-				if (this.racers [0].wheel [1] [0].transform.position.z > (float)START_LINE + FOUL_RADIUS*2) {
+				if (this.racers [0].wheel [1] [0].transform.position.z > START_LINE + FOUL_RADIUS*2) {
 					// In practice and online only the local racer's own lane can foul. Offline
 					// both lanes are checked.
 					if ((this.practice && this.playerIndex == 0) || (this.net_race && this.playerIndex == 0) || (!this.net_race && !this.practice)) {
@@ -272,7 +272,7 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 						rt_set [0] = true;
 					}
 				}
-				if (this.racers [1].wheel [1] [0].transform.position.z > (float)START_LINE + FOUL_RADIUS*2) {
+				if (this.racers [1].wheel [1] [0].transform.position.z > START_LINE + FOUL_RADIUS*2) {
 					if ((this.practice && this.playerIndex == 1) || (this.net_race && this.playerIndex == 1) || (!this.practice && !this.net_race)) {
 						this.racers [1].foulStart = true;
 						this.show_foul_start [0] = true;
@@ -315,12 +315,12 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 			// foul.
 			if ((!this.practice && !this.racers [this.playerIndex].foulStart && !this.racers [this.opponentIndex2].foulStart) || (this.practice && !this.racers [this.playerIndex].foulStart)) {
 				this.drag_start_wait -= Time.deltaTime;
-				if ((double)this.drag_start_wait <= 0.0) {
+				if (this.drag_start_wait <= 0.0) {
 					// Each light stays on 0.4s on the pro tree and 0.5s otherwise. Index 3 starts
 					// the race, so normal trees reach green about 1.5s after drag_start_wait runs
 					// out.
 					this.christmas_tree_counter -= Time.deltaTime;
-					if ((double)this.christmas_tree_counter < 0.0) {
+					if (this.christmas_tree_counter < 0.0) {
 						if(pro_tree){
 							christmas_tree_counter=0.4f;
 						}else{
@@ -330,13 +330,13 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 						this.tree_light_on = this.christmas_tree_light;
 						// At light 2 the AI reaction countdown starts from its stored per-opponent
 						// value, so its launch is timed from the last amber, not from green.
-						if ((int)this.tree_light_on == 2 && !this.start_opD_reaction_timer) {
+						if (this.tree_light_on == 2 && !this.start_opD_reaction_timer) {
 							this.start_opD_reaction_timer = true;
-							this.opd_reaction_time=(float)this.plr_reaction[this.my_opponent];
+							this.opd_reaction_time=this.plr_reaction[this.my_opponent];
 						}
 						// Light 3 starts the player's reaction timer and the race clock, and
 						// allows the opponent clutch drop.
-						if ((int)this.tree_light_on == 3) {
+						if (this.tree_light_on == 3) {
 							if (!this.start_reaction_timer) {
 								this.start_reaction_timer = true;
 								this.reaction_timer = 0f;
@@ -382,16 +382,16 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 								this.tree_bulb_big_mr [1] [1] [i].material.SetTextureOffset ("_MainTex", new Vector2 (0.5f, this.tree_y_textureOffset [i]));
 								this.tree_overlay_light [i].enabled = false;
 							}
-							this.tree_bulb_big_mr [0] [0] [(int)this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [(int)this.tree_light_on]));
-							this.tree_bulb_big_mr [0] [1] [(int)this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [(int)this.tree_light_on]));
-							this.tree_bulb_big_mr [1] [0] [(int)this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [(int)this.tree_light_on]));
-							this.tree_bulb_big_mr [1] [1] [(int)this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [(int)this.tree_light_on]));
-							this.tree_overlay_light [(int)this.tree_light_on].enabled = true;
+							this.tree_bulb_big_mr [0] [0] [this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [this.tree_light_on]));
+							this.tree_bulb_big_mr [0] [1] [this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [this.tree_light_on]));
+							this.tree_bulb_big_mr [1] [0] [this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [this.tree_light_on]));
+							this.tree_bulb_big_mr [1] [1] [this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [this.tree_light_on]));
+							this.tree_overlay_light [this.tree_light_on].enabled = true;
 						}
 						// tree_light must hold at least 5 entries. Only the current index is
 						// enabled, and only on [0][0].
 						for (int i = 0; i < 5; ++i) {
-							if (i == (int)this.tree_light_on) {
+							if (i == this.tree_light_on) {
 								this.tree_light [0] [0] [i].enabled = true;
 							} else {
 								this.tree_light [0] [0] [i].enabled = false;
@@ -414,13 +414,13 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 				// 11 for both racers.
 				if (racers [playerIndex].foulStart) {
 					this.tree_light_on = 4;
-					this.tree_bulb_big_mr [this.racers [this.opponentIndex2].lane] [0] [(int)this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [(int)this.tree_light_on]));
-					this.tree_bulb_big_mr [this.racers [this.opponentIndex2].lane] [1] [(int)this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [(int)this.tree_light_on]));
+					this.tree_bulb_big_mr [this.racers [this.opponentIndex2].lane] [0] [this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [this.tree_light_on]));
+					this.tree_bulb_big_mr [this.racers [this.opponentIndex2].lane] [1] [this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [this.tree_light_on]));
 					this.tree_overlay_red [this.racers [this.opponentIndex2].lane].enabled = true;
 				} else {
 					this.tree_light_on = 4;
-					this.tree_bulb_big_mr [this.racers [this.playerIndex].lane] [0] [(int)this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [(int)this.tree_light_on]));
-					this.tree_bulb_big_mr [this.racers [this.playerIndex].lane] [1] [(int)this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [(int)this.tree_light_on]));
+					this.tree_bulb_big_mr [this.racers [this.playerIndex].lane] [0] [this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [this.tree_light_on]));
+					this.tree_bulb_big_mr [this.racers [this.playerIndex].lane] [1] [this.tree_light_on].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, this.tree_y_textureOffset [this.tree_light_on]));
 					this.tree_overlay_red [this.racers [this.opponentIndex2].lane].enabled = true;
 				}
 				drag_done = true;
@@ -435,53 +435,53 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 			for (int i = 0; i < 2; i++) {
 				// RT is latched when a clean rear wheel passes START_LINE + FOUL_RADIUS +
 				// WHEEL_WIDTH. rt_set keeps it to one latch per lane.
-				if (this.racers [i].wheel [1] [0].transform.position.z > (float)START_LINE + FOUL_RADIUS + WHEEL_WIDTH && !this.racers [i].foulStart && !rt_set [i]) {
+				if (this.racers [i].wheel [1] [0].transform.position.z > START_LINE + FOUL_RADIUS + WHEEL_WIDTH && !this.racers [i].foulStart && !rt_set [i]) {
 					this.rt_set [i] = true;
-					this.rt_sec = (float)(int)this.reaction_timer;
+					this.rt_sec = (int)this.reaction_timer;
 					// Milliseconds are zero-padded to three digits. 1.042s gives rt_sec 1 and
 					// rt_sub 42, shown as "1.042".
-					this.rt_sub = (float)(int)(((double)this.reaction_timer - (double)this.rt_sec) * 1000.0);
-					if ((double)this.rt_sub < 10.0) {
+					this.rt_sub = (int)(((double)this.reaction_timer - (double)this.rt_sec) * 1000.0);
+					if (this.rt_sub < 10.0) {
 						this.substring = "00" + (int)this.rt_sub;
-					} else if ((double)this.rt_sub < 100.0) {
+					} else if (this.rt_sub < 100.0) {
 						this.substring = "0" + (int)this.rt_sub;
 					} else {
 						this.substring = (int)this.rt_sub + string.Empty;
 					}
 					if (i == 0) {
 						this.lane2_rt_bg_text.text = "RT:" + this.rt_sec + "." + this.substring;
-						this.lane2_rt_text.text = (string)("RT:" + this.rt_sec + ".") + this.substring;
+						this.lane2_rt_text.text = "RT:" + this.rt_sec + "." + this.substring;
 						// Under 0.5s leaves the rating blank, and 1.0s or more leaves the earlier
 						// STAGING or WAITING text.
-						if ((double)this.reaction_timer < 0.5) {
+						if (this.reaction_timer < 0.5) {
 							this.lane2_speed_bg_text.text = string.Empty;
 							this.lane2_speed_text.text = string.Empty;
-						} else if ((double)this.reaction_timer < 0.6) {
+						} else if (this.reaction_timer < 0.6) {
 							this.lane2_speed_bg_text.text = "RT WOW!";
 							this.lane2_speed_text.text = "RT WOW!";
-						} else if ((double)this.reaction_timer < 0.75) {
+						} else if (this.reaction_timer < 0.75) {
 							this.lane2_speed_bg_text.text = "GREAT RT";
 							this.lane2_speed_text.text = "GREAT RT";
-						} else if ((double)this.reaction_timer < 1.0) {
+						} else if (this.reaction_timer < 1.0) {
 							this.lane2_speed_bg_text.text = "GOOD RT";
 							this.lane2_speed_text.text = "GOOD RT";
 						}
 					} else {
 						this.lane1_rt_bg_text.text = "RT:" + this.rt_sec + "." + this.substring;
-						this.lane1_rt_text.text = (string)("RT:" + this.rt_sec + ".") + this.substring;
+						this.lane1_rt_text.text = "RT:" + this.rt_sec + "." + this.substring;
 						// The lane1 chain has no else after the 0.5 check, so under 0.5 the text
 						// is overwritten with "RT WOW!".
-						if ((double)this.reaction_timer < 0.5) {
+						if (this.reaction_timer < 0.5) {
 							this.lane1_speed_bg_text.text = string.Empty;
 							this.lane1_speed_text.text = string.Empty;
 						}
-						if ((double)this.reaction_timer < 0.6) {
+						if (this.reaction_timer < 0.6) {
 							this.lane1_speed_bg_text.text = "RT WOW!";
 							this.lane1_speed_text.text = "RT WOW!";
-						} else if ((double)this.reaction_timer < 0.75) {
+						} else if (this.reaction_timer < 0.75) {
 							this.lane1_speed_bg_text.text = "GREAT RT";
 							this.lane1_speed_text.text = "GREAT RT";
-						} else if ((double)this.reaction_timer < 1.0) {
+						} else if (this.reaction_timer < 1.0) {
 							this.lane1_speed_bg_text.text = "GOOD RT";
 							this.lane1_speed_text.text = "GOOD RT";
 						}
@@ -493,22 +493,22 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 		// racers[0].foulStart for lane1 as well.
 		if (this.start_reaction_timer) {
 			this.reaction_timer += Time.deltaTime;
-			this.rt_sec = (float)(int)this.reaction_timer;
-			this.rt_sub = (float)(int)(((double)this.reaction_timer - (double)this.rt_sec) * 1000.0);
-			if ((double)this.rt_sub < 10.0) {
+			this.rt_sec = (int)this.reaction_timer;
+			this.rt_sub = (int)(((double)this.reaction_timer - (double)this.rt_sec) * 1000.0);
+			if (this.rt_sub < 10.0) {
 				this.substring = "00" + (int)this.rt_sub;
-			} else if ((double)this.rt_sub < 100.0) {
+			} else if (this.rt_sub < 100.0) {
 				this.substring = "0" + (int)this.rt_sub;
 			} else {
 				this.substring = (int)this.rt_sub + string.Empty;
 			}
 			if (!this.rt_set [0] && !this.racers [0].foulStart) {
-				this.lane2_rt_bg_text.text = (string)(this.rt_sec + ".") + this.substring;
-				this.lane2_rt_text.text = (string)(this.rt_sec + ".") + this.substring;
+				this.lane2_rt_bg_text.text = this.rt_sec + "." + this.substring;
+				this.lane2_rt_text.text = this.rt_sec + "." + this.substring;
 			}
 			if (!this.rt_set [1] && !this.racers [0].foulStart) {
-				this.lane1_rt_bg_text.text = (string)(this.rt_sec + ".") + this.substring;
-				this.lane1_rt_text.text = (string)(this.rt_sec + ".") + this.substring;
+				this.lane1_rt_bg_text.text = this.rt_sec + "." + this.substring;
+				this.lane1_rt_text.text = this.rt_sec + "." + this.substring;
 			}
 			if (this.rt_set [0] && this.rt_set [1]) {
 				this.start_reaction_timer = false;
@@ -520,25 +520,25 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 			
 		} else if (this.drag_started) {
 			this.time += Time.deltaTime;
-			this.sec = (float)(int)this.time;
-			this.sub = (float)(int)(((double)this.time - (double)this.sec) * 1000.0);
-			if ((double)this.sub < 10.0) {
+			this.sec = (int)this.time;
+			this.sub = (int)(((double)this.time - (double)this.sec) * 1000.0);
+			if (this.sub < 10.0) {
 				this.substring = "00" + (int)this.sub;
-			} else if ((double)this.sub < 100.0) {
+			} else if (this.sub < 100.0) {
 				this.substring = "0" + (int)this.sub;
 			} else {
 				this.substring = (int)this.sub + string.Empty;
 			}
 			if (!this.racers [0].crossed_finish && !this.racers [0].crashed && !this.racers [0].foulStart) {
-				this.lane2_et_text.text = (string)(this.sec + ".") + this.substring;
-				this.lane2_et_bg_text.text = (string)(this.sec + ".") + this.substring;
+				this.lane2_et_text.text = this.sec + "." + this.substring;
+				this.lane2_et_bg_text.text = this.sec + "." + this.substring;
 			} else if (this.racers [0].crashed) {
 				this.lane2_et_text.text = "DNF";
 				this.lane2_et_bg_text.text = "DNF";
 			}
 			if (!this.racers [1].crossed_finish && !this.racers [1].crashed && !this.racers [1].foulStart) {
-				this.lane1_et_text.text = (string)(this.sec + ".") + this.substring;
-				this.lane1_et_bg_text.text = (string)(this.sec + ".") + this.substring;
+				this.lane1_et_text.text = this.sec + "." + this.substring;
+				this.lane1_et_bg_text.text = this.sec + "." + this.substring;
 			} else if (this.racers [1].crashed) {
 				this.lane1_et_text.text = "DNF";
 				this.lane1_et_bg_text.text = "DNF";
@@ -547,7 +547,7 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 		// Once the player is 10 units past the line every tree light and overlay is turned off
 		// once. Before that, small bulb 0 lights near START_LINE - FOUL_RADIUS and bulb 1 near
 		// START_LINE + FOUL_RADIUS, each within ±WHEEL_WIDTH, and both stay lit after staging.
-		if (this.racers [this.playerIndex].pos.z > (float)(START_LINE + 10)) {
+		if (this.racers [this.playerIndex].pos.z > START_LINE + 10) {
 			if (this.tree_lights_out) {
 				this.tree_lights_out = false;
 				this.tree_overlay.enabled = false;
@@ -565,15 +565,15 @@ public partial class DragRaceGame : MonoBehaviour,IStoreListener
 			}
 		} else {
 			for (int i = 0; i < 2; i++) {
-				if (this.racers [i].pos.z < (float)START_LINE + 5f) {
-					if ((this.racers [i].wheel [1] [0].transform.position.z > (float)START_LINE - FOUL_RADIUS - WHEEL_WIDTH && this.racers [i].wheel [1] [0].transform.position.z < (float)START_LINE - FOUL_RADIUS + WHEEL_WIDTH) || this.racers [i].dr_at_line) {
+				if (this.racers [i].pos.z < START_LINE + 5f) {
+					if ((this.racers [i].wheel [1] [0].transform.position.z > START_LINE - FOUL_RADIUS - WHEEL_WIDTH && this.racers [i].wheel [1] [0].transform.position.z < START_LINE - FOUL_RADIUS + WHEEL_WIDTH) || this.racers [i].dr_at_line) {
 						this.tree_bulb_small_mr [i] [0] [0].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, 0f));
 						this.tree_bulb_small_mr [i] [1] [0].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, 0f));
 					} else {
 						this.tree_bulb_small_mr [i] [0] [0].material.SetTextureOffset ("_MainTex", new Vector2 (0.5f, 0f));
 						this.tree_bulb_small_mr [i] [1] [0].material.SetTextureOffset ("_MainTex", new Vector2 (0.5f, 0f));
 					}
-					if ((this.racers [i].wheel [1] [0].transform.position.z > (float)START_LINE + FOUL_RADIUS - WHEEL_WIDTH && this.racers [i].wheel [1] [0].transform.position.z < (float)START_LINE + FOUL_RADIUS + WHEEL_WIDTH) || this.racers [i].dr_at_line) {
+					if ((this.racers [i].wheel [1] [0].transform.position.z > START_LINE + FOUL_RADIUS - WHEEL_WIDTH && this.racers [i].wheel [1] [0].transform.position.z < START_LINE + FOUL_RADIUS + WHEEL_WIDTH) || this.racers [i].dr_at_line) {
 						this.tree_bulb_small_mr [i] [0] [1].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, 0f));
 						this.tree_bulb_small_mr [i] [1] [1].material.SetTextureOffset ("_MainTex", new Vector2 (0.75f, 0f));
 					} else {

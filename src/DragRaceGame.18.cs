@@ -27,7 +27,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 		did_a_level_up = false;
 		triggered_slide_result = false;
 		slide_results = false;
-		results_scroll_x = -165.0f;
+		results_scroll_x = results_scroll_x_loc;
 		race_over_rt.anchoredPosition = new Vector2(results_scroll_x, race_over_rt.anchoredPosition.y);
 		results_scroll_target = results_scroll_target_loc;
 		results_scroll_x = results_scroll_x_loc;
@@ -198,15 +198,15 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 		}
 		else {
 			int seconds = (int)racers[playerIndex].best_et;
-			int thousands = (int)((racers[playerIndex].best_et - (float)(seconds)) * 1000);
-			if(thousands < 10) {
-				substring = "00"+thousands;
+			int thousandths = (int)((racers[playerIndex].best_et - (float)(seconds)) * 1000);
+			if(thousandths < 10) {
+				substring = "00"+thousandths;
 			}
-			else if(thousands < 100) {
-				substring = "0"+thousands;
+			else if(thousandths < 100) {
+				substring = "0"+thousandths;
 			}
 			else {
-				substring = ""+thousands;
+				substring = ""+thousandths;
 			}
 			best_et_bg.enabled = true;
 			best_et.enabled = true;
