@@ -1373,24 +1373,24 @@ public class DragsterController : MonoBehaviour {
 			// four conditions (0..4), e.g. 3 gives 0.975.
 			hp_map[i]*=0.9f+(0.1f*(damage_repair_amt/4f));
 		}
-		int l;
-		int h_tmp;
+		int top_propensity;
+		int top_group;
 		holder.Clear();
 		int damage_prop_total=0;
 		// Orders groups by bought-part count, highest first. On ties the lower index wins because
 		// the test is strictly greater.
 		for(int i=0;i<4;i++) {
-			l=-1;
-			h_tmp=0;
+			top_propensity=-1;
+			top_group=0;
 			for(int j=0;j<4;j++) {
-				if(!holder.Contains(j) && damage_propensity[j]>l) {
-					h_tmp=j;
-					l=damage_propensity[j];
+				if(!holder.Contains(j) && damage_propensity[j]>top_propensity) {
+					top_group=j;
+					top_propensity=damage_propensity[j];
 				}
 			}
-			damage_prop_total+=damage_propensity[h_tmp];
-			holder.Add(h_tmp);
-			damage_priority[i]=h_tmp;
+			damage_prop_total+=damage_propensity[top_group];
+			holder.Add(top_group);
+			damage_priority[i]=top_group;
 		}
 		// A group's weight is 0.1 per bought part above a lower-ranked group. The value kept is
 		// from the last such group in the loop. Entries never assigned keep earlier values.
