@@ -695,18 +695,18 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
                             if(CurrentTouch.position.x > (Screen.width * 0.84f)) { // C tires
                                 // Changing the C or B set uses one tyre of that type and saves it
                                 // as this dragster's tyre type. The A set reuses the current type.
-                                if(tire_amount[pit_tire_alt_amt[0]] > 0) {
-                                    tire_amount[pit_tire_alt_amt[0]] -= 1;
-                                    PlayerPrefs.SetInt("tire_type[" + (MyClass) + "][" + MyDragsterIndex + "]",pit_tire_alt_amt[0]);
-                                    racers[playerIndex].t_type = pit_tire_alt_amt[0];
+                                if(tire_amount[pit_tire_alt_type[0]] > 0) {
+                                    tire_amount[pit_tire_alt_type[0]] -= 1;
+                                    PlayerPrefs.SetInt("tire_type[" + (MyClass) + "][" + MyDragsterIndex + "]",pit_tire_alt_type[0]);
+                                    racers[playerIndex].t_type = pit_tire_alt_type[0];
                                 }
                                 else continue;
                             }
                             else if(CurrentTouch.position.y < (Screen.height * 0.24f)) { // B tires
-                                if(tire_amount[pit_tire_alt_amt[1]] > 0) {
-                                    tire_amount[pit_tire_alt_amt[1]] -= 1;
-                                    PlayerPrefs.SetInt("tire_type[" + (MyClass) + "][" + MyDragsterIndex + "]",pit_tire_alt_amt[1]);
-                                    racers[playerIndex].t_type = pit_tire_alt_amt[1];
+                                if(tire_amount[pit_tire_alt_type[1]] > 0) {
+                                    tire_amount[pit_tire_alt_type[1]] -= 1;
+                                    PlayerPrefs.SetInt("tire_type[" + (MyClass) + "][" + MyDragsterIndex + "]",pit_tire_alt_type[1]);
+                                    racers[playerIndex].t_type = pit_tire_alt_type[1];
                                 }
                                 else continue;
                             }

@@ -334,7 +334,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
 
   /// <summary>
   /// Index 5 shows the mounted tire type. The two alternate slots show the other two of the three
-  /// types (0 slicks, 1 street radial, 2 slick radial). pit_tire_alt_amt holds which type each slot
+  /// types (0 slicks, 1 street radial, 2 slick radial). pit_tire_alt_type holds which type each slot
   /// stands for, so picking a slot can mount that type.
   /// </summary>
   void UpdatePitTires(){
@@ -346,24 +346,24 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
     if (racers[playerIndex].t_type == 0){// slicks
       pit_tire_img_alt[0].texture = Resources.Load("Texture/Parts/"+TLib.tire_texture_string[1]) as Texture;
       pit_tire_amt_alt[0].text = "("+tire_amount[1]+")";
-      pit_tire_alt_amt[0] = 1;
+      pit_tire_alt_type[0] = 1;
       pit_tire_img_alt[1].texture = Resources.Load("Texture/Parts/"+TLib.tire_texture_string[2]) as Texture;
       pit_tire_amt_alt[1].text = "("+tire_amount[2]+")";
-      pit_tire_alt_amt[1] = 2;
+      pit_tire_alt_type[1] = 2;
     }else if (racers[playerIndex].t_type == 1){ // street radial
       pit_tire_img_alt[0].texture = Resources.Load("Texture/Parts/"+TLib.tire_texture_string[0]) as Texture;
       pit_tire_amt_alt[0].text = "("+tire_amount[0]+")";
-      pit_tire_alt_amt[0] = 0;
+      pit_tire_alt_type[0] = 0;
       pit_tire_img_alt[1].texture = Resources.Load("Texture/Parts/"+TLib.tire_texture_string[2]) as Texture;
       pit_tire_amt_alt[1].text = "("+tire_amount[2]+")";
-      pit_tire_alt_amt[1] = 2;
+      pit_tire_alt_type[1] = 2;
     }else{ // slick radial
       pit_tire_img_alt[0].texture = Resources.Load("Texture/Parts/"+TLib.tire_texture_string[0]) as Texture;
       pit_tire_amt_alt[0].text = "("+tire_amount[0]+")";
-      pit_tire_alt_amt[0] = 0;
+      pit_tire_alt_type[0] = 0;
       pit_tire_img_alt[1].texture = Resources.Load("Texture/Parts/"+TLib.tire_texture_string[1]) as Texture;
       pit_tire_amt_alt[1].text = "("+tire_amount[1]+")";
-      pit_tire_alt_amt[1] = 1;
+      pit_tire_alt_type[1] = 1;
     }
   }
 

@@ -700,7 +700,7 @@ public partial class DragRaceGame : MonoBehaviour , IStoreListener
 	
 	
 	private float[] pit_condition_amt = new float[6];
-	private int[] pit_tire_alt_amt = new int[2];
+	private int[] pit_tire_alt_type = new int[2];
 	private int[] blink_times = {8,3,3};
 	private Vector3[] shop_view_cam_pos = {new Vector3(3.22f,1.39f,2.78f),new Vector3(-3.22f,1.39f,2.78f)};
 	private Vector3[] shop_view_cam_lookAt = {new Vector3(4.12f,0f,0f),new Vector3(-4.12f,0f,0f)};

@@ -579,30 +579,30 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 				}
 			}
 			if(Input.GetKeyDown(KeyCode.M)){ //Mount Alt Tire 1
-				if(tire_amount[pit_tire_alt_amt[0]] > 0){
+				if(tire_amount[pit_tire_alt_type[0]] > 0){
 					// A new tire is used up only when the current one is worn. Mounting onto a
 					// fresh tire is free. Type and full condition are saved per class and
 					// dragster.
 					if(racers[playerIndex].tire_condition < 1){
-						tire_amount[pit_tire_alt_amt[0]] -= 1;
+						tire_amount[pit_tire_alt_type[0]] -= 1;
 					}
-					PlayerPrefs.SetInt("tire_type[" + MyClass + "][" + MyDragsterIndex + "]", pit_tire_alt_amt[0]);
+					PlayerPrefs.SetInt("tire_type[" + MyClass + "][" + MyDragsterIndex + "]", pit_tire_alt_type[0]);
 					PlayerPrefs.SetFloat("tire_condition[" + MyClass + "][" + MyDragsterIndex + "]", 1.0f);
-					racers[playerIndex].t_type = pit_tire_alt_amt[0];
+					racers[playerIndex].t_type = pit_tire_alt_type[0];
 					racers[playerIndex].tire_condition = 1.0f;
 					UpdatePitTires();
 					UpdatePitNeedles();
 				}
 			}
 			if(Input.GetKeyDown(KeyCode.L)){ //Mount Alt Tire 2
-				if(tire_amount[pit_tire_alt_amt[1]] > 0){
+				if(tire_amount[pit_tire_alt_type[1]] > 0){
 					if(racers[playerIndex].tire_condition < 1){
-						tire_amount[pit_tire_alt_amt[1]] -= 1;
+						tire_amount[pit_tire_alt_type[1]] -= 1;
 					}
-					PlayerPrefs.SetInt("tire_type[" + MyClass + "][" + MyDragsterIndex + "]", pit_tire_alt_amt[1]);
+					PlayerPrefs.SetInt("tire_type[" + MyClass + "][" + MyDragsterIndex + "]", pit_tire_alt_type[1]);
 					PlayerPrefs.SetFloat("tire_condition[" + MyClass + "][" + MyDragsterIndex + "]", 1.0f);
 					racers[playerIndex].tire_condition = 1.0f;
-					racers[playerIndex].t_type = pit_tire_alt_amt[1];
+					racers[playerIndex].t_type = pit_tire_alt_type[1];
 					UpdatePitTires();
 					UpdatePitNeedles();
 				}
