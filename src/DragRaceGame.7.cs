@@ -92,14 +92,13 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener{
 			// Props are placed between z 120 and 419 with a random yaw; the model name and texture
 			// are both chosen by the skybox type of this race, so they must stay paired.
 			scene_objects[i] = Instantiate (Resources.Load(scene_object_model_string[skybox_type[this_race]]), new Vector3 (x, 1.0f, 120 + UnityEngine.Random.Range(0, 300)), Quaternion.Euler (0, UnityEngine.Random.Range(0, 360), 0)) as GameObject;
-			// PlayerMeshRenderer is reused here as a scratch variable, so after this method it no
-			// longer points at the player's renderer.
-			PlayerMeshRenderer = scene_objects[i].GetComponentInChildren<MeshRenderer>();
-			PlayerMeshRenderer.material = new Material (Shader.Find ("Mobile/Bumped Diffuse"));
-			PlayerMeshRenderer.material.mainTexture = scene_object_texture;
-			PlayerMeshRenderer.receiveShadows = false;
-			PlayerMeshRenderer.reflectionProbeUsage = UnityEngine.Rendering.ReflectionProbeUsage.Off;
-			PlayerMeshRenderer.motionVectors = false;
+			// venue_mr is reused here as a scratch variable.
+			venue_mr = scene_objects[i].GetComponentInChildren<MeshRenderer>();
+			venue_mr.material = new Material (Shader.Find ("Mobile/Bumped Diffuse"));
+			venue_mr.material.mainTexture = scene_object_texture;
+			venue_mr.receiveShadows = false;
+			venue_mr.reflectionProbeUsage = UnityEngine.Rendering.ReflectionProbeUsage.Off;
+			venue_mr.motionVectors = false;
 			scene_objects[i].transform.localScale = scale;
 			// These bodies are not kinematic, so the props can be knocked over; the mass of 100
 			// keeps them from flying off at the lightest touch.
@@ -118,12 +117,12 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener{
 		finish_line.isStatic = true;
 		finish_line.transform.localScale = new Vector3 (track_x_scale[venue_track[venue]], 1.0f, 1.2f);
 
-		PlayerMeshRenderer = finish_line.GetComponentInChildren<MeshRenderer>();
-		PlayerMeshRenderer.material = new Material (Shader.Find ("Mobile/Bumped Specular"));
-		PlayerMeshRenderer.material.mainTexture = finish_t;
-		PlayerMeshRenderer.shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
-		PlayerMeshRenderer.reflectionProbeUsage = UnityEngine.Rendering.ReflectionProbeUsage.Off;
-		PlayerMeshRenderer.motionVectors = false;
+		venue_mr = finish_line.GetComponentInChildren<MeshRenderer>();
+		venue_mr.material = new Material (Shader.Find ("Mobile/Bumped Specular"));
+		venue_mr.material.mainTexture = finish_t;
+		venue_mr.shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
+		venue_mr.reflectionProbeUsage = UnityEngine.Rendering.ReflectionProbeUsage.Off;
+		venue_mr.motionVectors = false;
 
 		// The two boards stand 6 units either side of the track centre at the finish z, and they
 		// share the finish texture.
@@ -151,13 +150,13 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener{
 		start_line.isStatic = true;
 		start_line.transform.localScale = new Vector3 (1.2f, 1.0f, 1.2f);
 
-		PlayerMeshRenderer = start_line.GetComponentInChildren<MeshRenderer>();
-		PlayerMeshRenderer.sharedMaterial = new Material (Shader.Find ("Mobile/Bumped Specular"));
+		venue_mr = start_line.GetComponentInChildren<MeshRenderer>();
+		venue_mr.sharedMaterial = new Material (Shader.Find ("Mobile/Bumped Specular"));
 		// Venue textures are indexed through venue_texture_type, here and in updateStart.
-		PlayerMeshRenderer.material.mainTexture = venue_t[venue_texture_type[venue]];
-		PlayerMeshRenderer.material.SetTexture ("_BumpMap", venue_t_normal[venue_texture_type[venue]]);
-		PlayerMeshRenderer.reflectionProbeUsage = UnityEngine.Rendering.ReflectionProbeUsage.Off;
-		PlayerMeshRenderer.motionVectors = false;
+		venue_mr.material.mainTexture = venue_t[venue_texture_type[venue]];
+		venue_mr.material.SetTexture ("_BumpMap", venue_t_normal[venue_texture_type[venue]]);
+		venue_mr.reflectionProbeUsage = UnityEngine.Rendering.ReflectionProbeUsage.Off;
+		venue_mr.motionVectors = false;
 		start_rb = start_line.AddComponent <Rigidbody>();
 		// A very large mass keeps the start-line body from being moved when cars hit its
 		// colliders, even though it is not kinematic.
@@ -172,20 +171,20 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener{
 		start_bc_1.size = new Vector3 (0.45f, 0.307f, 2.6f);
 		building = Instantiate (Resources.Load(building_model_string[venue_building[venue]]), new Vector3 (0, 0, START_LINE - 20), new Quaternion (0, 0, 0, 0)) as GameObject;
 		building.isStatic = true;
-		PlayerMeshRenderer = building.GetComponentInChildren<MeshRenderer>();
-		PlayerMeshRenderer.sharedMaterial = new Material (Shader.Find ("Mobile/Bumped Specular"));
-		PlayerMeshRenderer.material.mainTexture = venue_t[venue_texture_type[venue]];
-		PlayerMeshRenderer.material.SetTexture ("_BumpMap", venue_t_normal[venue_texture_type[venue]]);
-		PlayerMeshRenderer.receiveShadows = false;
-		PlayerMeshRenderer.reflectionProbeUsage = UnityEngine.Rendering.ReflectionProbeUsage.Off;
-		PlayerMeshRenderer.motionVectors = false;
+		venue_mr = building.GetComponentInChildren<MeshRenderer>();
+		venue_mr.sharedMaterial = new Material (Shader.Find ("Mobile/Bumped Specular"));
+		venue_mr.material.mainTexture = venue_t[venue_texture_type[venue]];
+		venue_mr.material.SetTexture ("_BumpMap", venue_t_normal[venue_texture_type[venue]]);
+		venue_mr.receiveShadows = false;
+		venue_mr.reflectionProbeUsage = UnityEngine.Rendering.ReflectionProbeUsage.Off;
+		venue_mr.motionVectors = false;
 		tree = Instantiate (Resources.Load("tree"), new Vector3 (0,0.2f,START_LINE+2), new Quaternion (0,0,0,0)) as GameObject;
 		tree.isStatic = true;
-		PlayerMeshRenderer = tree.GetComponentInChildren<MeshRenderer>();
-		PlayerMeshRenderer.sharedMaterial = new Material (Shader.Find ("Mobile/Bumped Specular"));
-		PlayerMeshRenderer.material.mainTexture = tree_t;
-		PlayerMeshRenderer.reflectionProbeUsage = UnityEngine.Rendering.ReflectionProbeUsage.Off;
-		PlayerMeshRenderer.motionVectors = false;
+		venue_mr = tree.GetComponentInChildren<MeshRenderer>();
+		venue_mr.sharedMaterial = new Material (Shader.Find ("Mobile/Bumped Specular"));
+		venue_mr.material.mainTexture = tree_t;
+		venue_mr.reflectionProbeUsage = UnityEngine.Rendering.ReflectionProbeUsage.Off;
+		venue_mr.motionVectors = false;
 
 		//create starting lights
 		for (int i = 0; i < 2; i++) {
@@ -250,16 +249,16 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener{
 		}
 	}
 	private void updateStart(){
-		PlayerMeshRenderer = start_line.GetComponentInChildren<MeshRenderer>();
+		venue_mr = start_line.GetComponentInChildren<MeshRenderer>();
 		// Assigning .material creates a new instance each time this is called, replacing the venue
 		// textures after the venue changes.
-		PlayerMeshRenderer.material = new Material (Shader.Find ("Mobile/Bumped Specular"));
-		PlayerMeshRenderer.material.mainTexture = venue_t[venue_texture_type[venue]];
-		PlayerMeshRenderer.material.SetTexture ("_BumpMap", venue_t_normal[venue_texture_type[venue]]);
-		PlayerMeshRenderer = building.GetComponentInChildren<MeshRenderer>();
-		PlayerMeshRenderer.material = new Material (Shader.Find ("Mobile/Bumped Specular"));
-		PlayerMeshRenderer.material.mainTexture = venue_t[venue_texture_type[venue]];
-		PlayerMeshRenderer.material.SetTexture ("_BumpMap", venue_t_normal[venue_texture_type[venue]]);
+		venue_mr.material = new Material (Shader.Find ("Mobile/Bumped Specular"));
+		venue_mr.material.mainTexture = venue_t[venue_texture_type[venue]];
+		venue_mr.material.SetTexture ("_BumpMap", venue_t_normal[venue_texture_type[venue]]);
+		venue_mr = building.GetComponentInChildren<MeshRenderer>();
+		venue_mr.material = new Material (Shader.Find ("Mobile/Bumped Specular"));
+		venue_mr.material.mainTexture = venue_t[venue_texture_type[venue]];
+		venue_mr.material.SetTexture ("_BumpMap", venue_t_normal[venue_texture_type[venue]]);
 	}
 	private void CreateShop(){
 		//create a background for the car to be displayed in

@@ -169,7 +169,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener {
 	GameObject finish_line, building, start_line, tree;
 	Texture2D finish_t, tree_t, asphalt_overlay_t;
 	Rigidbody PlayerRigidbody;
-	MeshRenderer PlayerMeshRenderer;
+	MeshRenderer venue_mr;
 	Material mat;
 	int type;
 	float time = 0.0f;
