@@ -1,5 +1,5 @@
 // Stand-in for the Facebook SDK for Unity (namespaces Facebook.Unity and Facebook.MiniJSON), written for this
-// project from the game's calls in src/DragRaceGame.3.cs; not the maker's SDK. Nothing goes to the network.
+// project from the game's calls in src/DragRaceGame.StartupAndFacebook.cs; not the maker's SDK. Nothing goes to the network.
 // Sign-in: LogInWithReadPermissions signs in the user named by the environment variable DRAGRACE_FB_USER
 // ("id:Name"); without it the login is cancelled (not logged in, RawResult {"cancelled":true}). Every signed-in
 // user is kept in a small file, one "id:Name" a line (DRAGRACE_FB_USERS, default dragrace-fb-users.txt in the
