@@ -1,8 +1,9 @@
-// Stand-in for the Chartboost ads SDK (namespace ChartboostSDK), written for this project from the game's calls
-// in src/DragRaceGame.10.cs, .13.cs and .14.cs; not the maker's SDK. It shows nothing: showInterstitial raises
-// didDisplayInterstitial and then didDismissInterstitial at once (an ad that opens and is closed straight away).
-// The game pauses time on display (Time.timeScale = 0) and resumes it on dismiss, so raising display alone
-// would leave the game paused for good; both events, in that order, leave it running as before.
+// Stand-in for the Chartboost ads SDK (namespace ChartboostSDK), written for this project from the game's calls in
+// src/DragRaceGame.RaceTouchAndResults.cs, .ShopBracketTouchAndAds.cs and .ScreenStates.cs; not the maker's SDK.
+// It shows nothing: showInterstitial raises didDisplayInterstitial and then didDismissInterstitial at once (an ad
+// that opens and is closed straight away). The game pauses time on display (Time.timeScale = 0) and resumes it on
+// dismiss, so raising display alone would leave the game paused for good; both events, in that order, leave it
+// running as before.
 using System;
 
 namespace ChartboostSDK {

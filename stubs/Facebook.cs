@@ -1,11 +1,11 @@
 // Stand-in for the Facebook SDK for Unity (namespaces Facebook.Unity and Facebook.MiniJSON), written for this
-// project from the game's calls in src/DragRaceGame.StartupAndFacebook.cs; not the maker's SDK. Nothing goes to the network.
-// Sign-in: LogInWithReadPermissions signs in the user named by the environment variable DRAGRACE_FB_USER
-// ("id:Name"); without it the login is cancelled (not logged in, RawResult {"cancelled":true}). Every signed-in
-// user is kept in a small file, one "id:Name" a line (DRAGRACE_FB_USERS, default dragrace-fb-users.txt in the
-// temp folder), so two runs on one machine see each other. FB.API answers "/me", "/{id}" with {"id","name"}
-// and "/me/picture", "/{id}/picture" with a blank 1x1 Texture2D; an unknown id or path gets a result with
-// Error set and an empty RawResult (the game's callers treat an empty RawResult as no answer).
+// project from the game's calls in src/DragRaceGame.StartupAndFacebook.cs; not the maker's SDK. Nothing goes to
+// the network. Sign-in: LogInWithReadPermissions signs in the user named by the environment variable
+// DRAGRACE_FB_USER ("id:Name"); without it the login is cancelled (not logged in, RawResult {"cancelled":true}).
+// Every signed-in user is kept in a small file, one "id:Name" a line (DRAGRACE_FB_USERS, default
+// dragrace-fb-users.txt in the temp folder), so two runs on one machine see each other. FB.API answers "/me",
+// "/{id}" with {"id","name"} and "/me/picture", "/{id}/picture" with a blank 1x1 Texture2D; an unknown id or path
+// gets a result with Error set and an empty RawResult (the game's callers treat an empty RawResult as no answer).
 // Callbacks are called at once, inside the call.
 using System;
 using System.Collections.Generic;

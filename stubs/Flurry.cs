@@ -1,6 +1,7 @@
-// Stand-in for the Flurry analytics SDK for Unity (namespace Analytics), written for this project from the
-// game's calls in src/DragRaceGame.3.cs and .19.cs; not the maker's SDK. Nothing is sent and nothing is
-// printed: LogEvent records each event in Flurry.Events, as "name key=value,key=value", for tests to read.
+// Stand-in for the Flurry analytics SDK for Unity (namespace Analytics), written for this project from the game's
+// calls in src/DragRaceGame.StartupAndFacebook.cs and .BracketAndPurchasing.cs; not the maker's SDK. Nothing is
+// sent and nothing is printed: LogEvent records each event in Flurry.Events, as "name key=value,key=value", for
+// tests to read.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

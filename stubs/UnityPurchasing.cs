@@ -1,9 +1,9 @@
 // Stand-in for Unity IAP (Unity In-App Purchasing: namespace UnityEngine.Purchasing, and the imported namespace
-// Stores), written for this project from the game's calls in src/DragRaceGame.19.cs; not the maker's SDK.
-// Billing answers unpaid: UnityPurchasing.Initialize succeeds at once with the builder's products, and
-// InitiatePurchase fails (OnPurchaseFailed, PaymentDeclined). The store pays only when a test sets
-// StandInStore.PayNext: the next purchase then calls ProcessPurchase with the product.
-// RestoreTransactions answers true (the restore ran) and restores nothing: the store keeps no purchases.
+// Stores), written for this project from the game's calls in src/DragRaceGame.BracketAndPurchasing.cs; not the
+// maker's SDK. Billing answers unpaid: UnityPurchasing.Initialize succeeds at once with the builder's products,
+// and InitiatePurchase fails (OnPurchaseFailed, PaymentDeclined). The store pays only when a test sets
+// StandInStore.PayNext: the next purchase then calls ProcessPurchase with the product. RestoreTransactions answers
+// true (the restore ran) and restores nothing: the store keeps no purchases.
 using System;
 using System.Collections;
 using System.Collections.Generic;
