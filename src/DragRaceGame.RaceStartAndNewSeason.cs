@@ -198,7 +198,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 		}
 		else {
 			int seconds = (int)racers[playerIndex].best_et;
-			int thousandths = (int)((racers[playerIndex].best_et - (float)(seconds)) * 1000);
+			int thousandths = (int)((racers[playerIndex].best_et - seconds) * 1000);
 			if(thousandths < 10) {
 				substring = "00"+thousandths;
 			}
@@ -227,7 +227,7 @@ public partial class DragRaceGame : MonoBehaviour, IStoreListener
 		else {
 			changeCamera(cam_type);
 		}
-		track_piece_v = new Vector3(0.0f, 0.0f, (float)TRACK_START_Z);
+		track_piece_v = new Vector3(0.0f, 0.0f, TRACK_START_Z);
 		track_piece_last = TRACK_PIECE_LAST_START;
 		car_pos_z_boundary = 12;
 		ResetVariables();
